@@ -1,0 +1,10 @@
+namespace WebUI.xn.admin
+{
+    public partial class add_Keywords
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.Button but_Begin;
+        protected global::System.Web.UI.WebControls.CheckBox CheckBox1;
+        protected global::System.Web.UI.WebControls.Label lab_Count;
+    }
+}

@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Text;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using CMS.Business.comm;
 

@@ -4,7 +4,7 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Outdosoft.fun;
+using rallarix.fun;
 using System.Data.SqlClient;
 using CMS.Business.comm;
 using CMS.Config;
@@ -28,11 +28,11 @@ public partial class xn_comment_admin : System.Web.UI.Page
     {
         com_ArticleID = Request.QueryString["ID"];
         NowPage = Request.QueryString["p"];
-        if (!Outdosoft.fun.TextSet.IsInteger(com_ArticleID))
+        if (!rallarix.fun.TextSet.IsInteger(com_ArticleID))
         {
             com_ArticleID = "0";
         }
-        if (!Outdosoft.fun.TextSet.IsInteger(NowPage))
+        if (!rallarix.fun.TextSet.IsInteger(NowPage))
         {
             NowPage = "1";
         }

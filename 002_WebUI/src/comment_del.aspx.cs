@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using CMS.Business.comm;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 
 public partial class xn_guestbook_del : System.Web.UI.Page
@@ -37,13 +37,13 @@ public partial class xn_guestbook_del : System.Web.UI.Page
     {
         com_ArticleID = "0";
         NowPage = Request.QueryString["p"];
-        if (!Outdosoft.fun.TextSet.IsInteger(NowPage))
+        if (!rallarix.fun.TextSet.IsInteger(NowPage))
         {
             NowPage = "1";
         }
 
         com_ID = Request.QueryString["com_ID"];
-        if (!Outdosoft.fun.TextSet.IsInteger(com_ID))
+        if (!rallarix.fun.TextSet.IsInteger(com_ID))
         {
             com_ID = "0";
         }

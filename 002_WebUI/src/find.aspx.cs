@@ -4,7 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using System.Data.SqlClient;
 using CMS.Business.comm;
@@ -44,7 +44,7 @@ public partial class xn_find : System.Web.UI.Page
             FindKey = System.Web.HttpUtility.HtmlEncode(System.Web.HttpUtility.UrlDecode(FindKey));
         }
 
-        if (!Outdosoft.fun.TextSet.IsInteger(NowPage))
+        if (!rallarix.fun.TextSet.IsInteger(NowPage))
         {
             NowPage = "1";
         }
@@ -67,7 +67,7 @@ public partial class xn_find : System.Web.UI.Page
             Templet = Templet.Replace("{$" + Array[Iii].ToString() + "$}", this.ReplaceXNLabel(Array[Iii].ToString(), ref conn));
         }
         //替换针对页面数据展示需要分页的处理区
-        String XNLableBigBig = Outdosoft.fun.TextSet.GetMidStr(Templet, "{*$", "$*}");
+        String XNLableBigBig = rallarix.fun.TextSet.GetMidStr(Templet, "{*$", "$*}");
         if (XNLableBigBig != "")
         {
             Array.Clear();

@@ -5,7 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using CMS.Business.comm;
 using CMS.Config;
-using Outdosoft.fun;
+using rallarix.fun;
 
 public class xn_guestbook_del : System.Web.UI.Page
 {

@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using CMS.Config;
 using CMS.Business.comm;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.xn.create;
 
 public class one_edit : System.Web.UI.Page

@@ -7,7 +7,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 // 引入命名空间
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using CMS.Business.comm;
 

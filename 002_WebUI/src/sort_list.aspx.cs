@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using CMS.Config;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 
 public class xn_sort_list : System.Web.UI.Page

@@ -10,7 +10,7 @@ public class xn_LoginOut : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         Session.Clear();
-        Talnevia.fun.CookiesSet.RemoveByKey(CMS.Config.Web.GetUserIDSessionKey());
+        rallarix.fun.CookiesSet.RemoveByKey(CMS.Config.Web.GetUserIDSessionKey());
         Response.Redirect("../");
     }
 }

@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 
 public class xn_Watermark_Watermark_Edit : System.Web.UI.Page
@@ -140,7 +140,7 @@ public class xn_Watermark_Watermark_Edit : System.Web.UI.Page
     protected void but_UpPic_Click(object sender, EventArgs e)
     {
         FileSet.CreateDirectory(FileSet.GetFilePath(WatermarkPath));
-        string info = Outdosoft.fun.FileUpload.GetUploadFileURL(ref ful_Pic, "gif", WatermarkPath);
+        string info = rallarix.fun.FileUpload.GetUploadFileURL(ref ful_Pic, "gif", WatermarkPath);
         Info.Alert(info, this.Page);
 
         lit_Img.Text = "<img id=\"waterimg\" src=\"file:///" + ful_Pic.PostedFile.FileName.Replace(":", "|") + "\" alt=\"\" border=\"1\" />";

@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text;
 using CMS.Business.comm;
-using Outdosoft.fun;
+using rallarix.fun;
 
 public class xn_comment_admin : System.Web.UI.Page
 {

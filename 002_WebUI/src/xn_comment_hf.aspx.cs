@@ -32,19 +32,19 @@ public class xn_comment_hf : System.Web.UI.Page
     void GetID()
     {
         com_ArticleID = Request.QueryString["ID"];
-        if (!Outdosoft.fun.TextSet.IsInteger(com_ArticleID))
+        if (!rallarix.fun.TextSet.IsInteger(com_ArticleID))
         {
             com_ArticleID = "0";
         }
 
         NowPage = Request.QueryString["p"];
-        if (!Outdosoft.fun.TextSet.IsInteger(NowPage))
+        if (!rallarix.fun.TextSet.IsInteger(NowPage))
         {
             NowPage = "1";
         }
 
         com_ID = Request.QueryString["com_ID"];
-        if (!Outdosoft.fun.TextSet.IsInteger(com_ID))
+        if (!rallarix.fun.TextSet.IsInteger(com_ID))
         {
             com_ID = "0";
         }
@@ -165,7 +165,7 @@ public class xn_comment_hf : System.Web.UI.Page
             com_HaveHF = "1";
         }
         //取出其中文本编辑器编辑的内容
-        com_HFContent = Outdosoft.fun.XhtmlSet.ReplaceEnter(com_HFContent, "{*Enter*}");
+        com_HFContent = rallarix.fun.XhtmlSet.ReplaceEnter(com_HFContent, "{*Enter*}");
         com_HFContent = Server.HtmlEncode(com_HFContent);
         com_HFContent = com_HFContent.Replace("{*Enter*}", "<br />");
 

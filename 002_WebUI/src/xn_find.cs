@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Web;
 using System.Data.SqlClient;
-using Outdosoft.fun;
+using rallarix.fun;
 
 
 public class xn_find : System.Web.UI.Page

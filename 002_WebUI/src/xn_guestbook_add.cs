@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using CMS.Config;
 using CMS.Business;
 using CMS.Business.comm;
-using Outdosoft.fun;
+using rallarix.fun;
 
 public class xn_guestbook_add : System.Web.UI.Page
 {

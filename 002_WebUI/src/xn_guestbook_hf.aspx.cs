@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using System.Text;
 using System.Data.SqlClient;

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using CMS.Business.comm;
 

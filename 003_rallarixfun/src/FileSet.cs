@@ -13,9 +13,9 @@ namespace rallarix.fun
             {
                 try
                 {
-                    // Plain concatenation with no separator, so s must begin with a backslash to
-                    // land inside the startup folder.
-                    s = System.Windows.Forms.Application.StartupPath + s;	
+                    // "~/...", "/..." and page-relative names are mapped by the current request;
+                    // with no request (or a bad path) the catch gives "".
+                    s = System.Web.HttpContext.Current.Server.MapPath(s);
                 }
                 catch (Exception)
                 {
@@ -82,6 +82,53 @@ namespace rallarix.fun
                 str = "";
             }
             return str;
+        }
+
+        public static void CreateDirectory(string path)
+        {
+            // Creates the mapped folder with its parents; an existing folder is left alone.
+            path = GetMapPath(path);
+            if ((path != "") && !Directory.Exists(path))
+            {
+                Directory.CreateDirectory(path);
+            }
+        }
+
+        public static void DeleteFile(string path)
+        {
+            // A missing file or an unmappable path is not an error.
+            path = GetMapPath(path);
+            if ((path != "") && File.Exists(path))
+            {
+                File.Delete(path);
+            }
+        }
+
+        public static string GetFileExt(string s)
+        {
+            // Extension of the last path part without the dot; "" when it has none.
+            string name = (s == null) ? "" : s.Substring(s.LastIndexOf('/') + 1);
+            int i = name.LastIndexOf('.');
+            return (i < 0) ? "" : name.Substring(i + 1);
+        }
+
+        public static string GetFileName(string s)
+        {
+            // Last path part without its extension.
+            string name = (s == null) ? "" : s.Substring(s.LastIndexOf('/') + 1);
+            int i = name.LastIndexOf('.');
+            return (i < 0) ? name : name.Substring(0, i);
+        }
+
+        public static string GetFilePath(string s)
+        {
+            // Everything before the last slash: "~/x.html" gives "~", "/x.html" and "x.html" give "".
+            if (s == null)
+            {
+                return "";
+            }
+            int i = s.LastIndexOf('/');
+            return (i < 0) ? "" : s.Substring(0, i);
         }
     }
 }

@@ -3,11 +3,11 @@ using System.Web.UI;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using CMS.Config;
-using Talnevia.fun;
+using rallarix.fun;
 
 namespace CMS.Business
 {
-    namespace rallarix
+    namespace xn
     {
         namespace collect
         {

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Collections.Generic;
 using CMS.Config;
-using Talnevia.fun;
+using rallarix.fun;
 
 namespace CMS.Business
 {

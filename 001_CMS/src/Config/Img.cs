@@ -1,4 +1,4 @@
-using Talnevia.fun;
+using rallarix.fun;
 
 namespace CMS.Config
 {

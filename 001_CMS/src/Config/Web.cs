@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Talnevia.fun;
+using rallarix.fun;
 
 namespace CMS.Config
 {
@@ -51,7 +51,7 @@ namespace CMS.Config
         /// 获取网站——首页URL
         /// </summary>
         /// <returns>首页URL</returns>
-        private static string GetWebIndexUrl()
+        public static string GetWebIndexUrl()
         {
             string WebIndexUrl = System.Configuration.ConfigurationManager.AppSettings.Get("xn_WebIndexUrl");
             if (string.IsNullOrEmpty(WebIndexUrl))

@@ -1,6 +1,6 @@
 using System;
 using System.Data.SqlClient;
-using Talnevia.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace CMS.Business.comm
@@ -130,7 +130,7 @@ namespace CMS.Business.comm
         /// <param name="NowPage">为当前页数</param>
         /// <param name="Url">实例指定为本页URL</param>
         /// <returns>返回构造的分页字符串</returns>
-        public string GetPaginationHtml(int OneCount, int MaxPage, int NowPage, string Url, int MaxOtherPageCount)
+        public string GetPaginationHtml(int OneCount, int MaxPage, int NowPage, string Url, int MaxOtherPageCount = 20)
         {
             string str;
             str = "<a href=\"" + Url + "\">"+html_Index+"</a> ";

@@ -1,4 +1,4 @@
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace CMS.Business.comm

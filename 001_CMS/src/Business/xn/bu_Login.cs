@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CMS.Config;
 using CMS.Database.Operating;
 using CMS.Database.Structure;
-using Outdosoft.fun;
+using rallarix.fun;
 
 namespace CMS.Business.xn
 {

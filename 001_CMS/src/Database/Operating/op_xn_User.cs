@@ -1,5 +1,5 @@
 using System;
-using Outdosoft.fun;
+using rallarix.fun;
 using System.Data.SqlClient;
 using CMS.Config;
 using CMS.Database.Structure;

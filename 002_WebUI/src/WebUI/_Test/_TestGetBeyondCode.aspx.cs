@@ -22,7 +22,7 @@ namespace WebUI._Test
             {
                 // Every pass writes the same local path, so only the last download is left on
                 // disk.
-                Outdosoft.fun.Remote.SaveRemoteFile("http://www.baidu.com/img/baidu_logo.gif", @"D:\XNCMS\WebUI\g.gif");
+                rallarix.fun.Remote.SaveRemoteFile("http://www.baidu.com/img/baidu_logo.gif", @"D:\XNCMS\WebUI\g.gif");
             }
             DateTime db = DateTime.Now;
             TimeSpan ts = db.Subtract(da);
@@ -44,8 +44,8 @@ namespace WebUI._Test
         }
         protected void Button3_Click(object sender, EventArgs e)
         {
-            Outdosoft.fun.Remote.GetHtmlCode("http://www.meirentang.com/rthh/0952191041.html");
-            Outdosoft.fun.Remote.SaveRemoteFile("http://mrt.meirentang.com/200905/010/1.jpg",
+            rallarix.fun.Remote.GetHtmlCode("http://www.meirentang.com/rthh/0952191041.html");
+            rallarix.fun.Remote.SaveRemoteFile("http://mrt.meirentang.com/200905/010/1.jpg",
                 @"D:\XNCMS\WebUI\z.jpg");
         }
     }

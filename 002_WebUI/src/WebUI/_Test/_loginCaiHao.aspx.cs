@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Talnevia.fun;
+using rallarix.fun;
 namespace WebUI._Test
 {
     public partial class _loginCaiHao : System.Web.UI.Page

@@ -12,7 +12,7 @@ namespace WebUI.install
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            string inSetp = Talnevia.fun.FileSet.GetTextFile("setp.ini", "gb2312");
+            string inSetp = rallarix.fun.FileSet.GetTextFile("setp.ini", "gb2312");
             if (inSetp == "")
             {
                 Response.Redirect("setup1.aspx");
@@ -36,8 +36,8 @@ namespace WebUI.install
             string DbServer = txt_DbServer.Text.Trim();
 
 
-            Talnevia.fun.XmlSet.appSettingsEdit("xn_ConnectionString", "server = " + DbServer + "; uid = " + DbUser + "; pwd = " + DbKey + "; database = " + DbName + ";");
-            Talnevia.fun.FileSet.WriteTextFile("setp.ini", "2", "gb2312");
+            rallarix.fun.XmlSet.appSettingsEdit("xn_ConnectionString", "server = " + DbServer + "; uid = " + DbUser + "; pwd = " + DbKey + "; database = " + DbName + ";");
+            rallarix.fun.FileSet.WriteTextFile("setp.ini", "2", "gb2312");
             Response.Redirect("setup3.aspx");
         }
         protected void but_Previous_Click(object sender, EventArgs e)

@@ -20,7 +20,7 @@ namespace WebUI.xs
         {
             // Login form fields sent as the post body, as name=value pairs joined by ampersands.
             string Poststr = "username=demo_user&password=YOUR_PASSWORD&usertype=person";
-            string html = Outdosoft.fun.Remote.GetHtmlCodeWithLogin("http://www.xuzhoujob.com/Company/Info/Com_Job.asp?Comid-VR8e5ph1agxq2247-Param-15332.html", "联&nbsp; 系&nbsp; 人："
+            string html = rallarix.fun.Remote.GetHtmlCodeWithLogin("http://www.xuzhoujob.com/Company/Info/Com_Job.asp?Comid-VR8e5ph1agxq2247-Param-15332.html", "联&nbsp; 系&nbsp; 人："
                 , "http://www.xuzhoujob.com/person/login.asp", "http://www.xuzhoujob.com/Public/login.asp", Poststr, "gb2312");
             // An empty result is taken as a failed login, and the failure message is shown
             // instead.

@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
-using Talnevia.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace CMS.Business.xn.create

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using System.Web.UI;
 using System.Data.SqlClient;
-using Talnevia.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace CMS.Business.xn.create

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using CMS.Config;
-using Outdosoft.fun;
+using rallarix.fun;
 
 namespace CMS.Business.xn.create
 {

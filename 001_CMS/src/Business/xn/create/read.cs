@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using CMS.Business;
-using Talnevia.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 using System.Web.UI;
 

@@ -123,15 +123,15 @@ namespace CMS.Business.xn.create
 
             if (!IsOpen) { return 1; }
 
-            List<string> XNLable = Talnevia.fun.TextSet.GetAllMidStr(Templet, "{$", "$}", false);
+            List<string> XNLable = rallarix.fun.TextSet.GetAllMidStr(Templet, "{$", "$}", false);
             for (Int32 i = 0; i < XNLable.Count; i++)
             {
                 Templet = Templet.Replace("{$" + XNLable[i].ToString() + "$}", ReplaceXNLabel(XNLable[i].ToString(), ref conn));
             }
 
-            Talnevia.fun.FileSet.CreateDirectory(SortFolder);
+            rallarix.fun.FileSet.CreateDirectory(SortFolder);
 
-            string SortArtStr = Talnevia.fun.TextSet.GetMidStr(Templet, "{*$", "$*}");
+            string SortArtStr = rallarix.fun.TextSet.GetMidStr(Templet, "{*$", "$*}");
             if (!string.IsNullOrEmpty(SortArtStr))
             {
                 XNLable.Clear();
@@ -149,7 +149,7 @@ namespace CMS.Business.xn.create
             else
             {
                 Templet = Templet.Replace("{$PageTitle$}", SortTitle);
-                Talnevia.fun.FileSet.WriteTextFile(SortFolder + "/index.html", Templet, Charset);
+                rallarix.fun.FileSet.WriteTextFile(SortFolder + "/index.html", Templet, Charset);
             }
 
             return 0;
@@ -422,7 +422,7 @@ namespace CMS.Business.xn.create
                         {
                             Content = SqlReader["Content"].ToString();
                             //去掉HTML代码
-                            Content = Talnevia.fun.TextSet.HtmlCode2Text(Content, ContentLength);
+                            Content = rallarix.fun.TextSet.HtmlCode2Text(Content, ContentLength);
                         }
 
                         if (havcon4)
@@ -461,7 +461,7 @@ namespace CMS.Business.xn.create
                             else
                             {
                                 Img = Img.Replace("{#PicUrl#}", "");
-                                Img = Talnevia.fun.XhtmlSet.RemoveImgTag(Img);
+                                Img = rallarix.fun.XhtmlSet.RemoveImgTag(Img);
                             }
                         }
 
@@ -489,7 +489,7 @@ namespace CMS.Business.xn.create
 
                 FinishIndex = FinishIndex.Replace(XNLable, ReturnArticleStr);
                 NewsUrl = SortFolder + "/index.html";
-                Talnevia.fun.FileSet.WriteTextFile(NewsUrl, FinishIndex, Charset);
+                rallarix.fun.FileSet.WriteTextFile(NewsUrl, FinishIndex, Charset);
             }
             #endregion
 
@@ -575,7 +575,7 @@ namespace CMS.Business.xn.create
                         {
                             Content = SqlReader["Content"].ToString();
                             //去掉HTML代码
-                            Content = Talnevia.fun.TextSet.HtmlCode2Text(Content, ContentLength);
+                            Content = rallarix.fun.TextSet.HtmlCode2Text(Content, ContentLength);
                         }
 
                         if (havcon4)
@@ -614,7 +614,7 @@ namespace CMS.Business.xn.create
                             else
                             {
                                 Img = Img.Replace("{#PicUrl#}", "");
-                                Img = Talnevia.fun.XhtmlSet.RemoveImgTag(Img);
+                                Img = rallarix.fun.XhtmlSet.RemoveImgTag(Img);
                             }
                         }
 
@@ -650,7 +650,7 @@ namespace CMS.Business.xn.create
                     {
                         FileName = SortFolder + "/p_" + j.ToString() + ".html";
                     }
-                    Talnevia.fun.FileSet.WriteTextFile(FileName, FinishIndex, Charset);
+                    rallarix.fun.FileSet.WriteTextFile(FileName, FinishIndex, Charset);
 
                 }
             }

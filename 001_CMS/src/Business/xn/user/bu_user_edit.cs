@@ -1,7 +1,7 @@
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using Talnevia.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 using CMS.Database.Operating;
 using CMS.Database.Structure;
@@ -29,7 +29,7 @@ namespace CMS.Business.xn.user
         {
             string functionvars = "0";
 
-            Edit_UserID = Talnevia.fun.QueryStringSet.GetInt("id");
+            Edit_UserID = rallarix.fun.QueryStringSet.GetInt("id");
 
             return functionvars;
         }

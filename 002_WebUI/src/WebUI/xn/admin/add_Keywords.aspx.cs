@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace WebUI.xn.admin

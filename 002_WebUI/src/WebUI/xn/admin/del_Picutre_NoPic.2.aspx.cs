@@ -2,7 +2,7 @@ namespace WebUI.xn.admin
 {
     using CMS.Business.comm;
     using CMS.Config;
-    using Outdosoft.fun;
+    using rallarix.fun;
     using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;

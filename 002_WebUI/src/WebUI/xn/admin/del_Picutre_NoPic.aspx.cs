@@ -7,7 +7,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using CMS.Business.comm;
 using System.Collections.Generic;
-using Talnevia.fun;
+using rallarix.fun;
 using System.Text;
 using System.IO;
 using Novel.Business.xn;
@@ -193,7 +193,7 @@ namespace WebUI.xn.admin
 
                 try
                 {
-                    Pic_physical = Talnevia.fun.FileSet.GetMapPath(Img);
+                    Pic_physical = rallarix.fun.FileSet.GetMapPath(Img);
                     if (File.Exists(Pic_physical))
                     {
                         pFileInfo  = new FileInfo(Pic_physical);

@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 
 namespace WebUI.xn.admin

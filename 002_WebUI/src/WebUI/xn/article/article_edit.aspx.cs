@@ -1,11 +1,11 @@
 using System;
 using System.Data.SqlClient;
 using System.Web;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using CMS.Business.comm;
 using FredCK.FCKeditorV2;
-using Outdosoft;
+using rallarix.fun;
 
 namespace WebUI.xn.article
 {
@@ -132,7 +132,7 @@ namespace WebUI.xn.article
 				}
 			}
 			if(this.chk_HaveFormatImg.Checked && AllPicUrls!="")
-				Content		= Outdosoft.fun.XhtmlSet.FormatImg(Content,this.Title);	
+				Content		= rallarix.fun.XhtmlSet.FormatImg(Content,this.Title);	
 			SqlCommand			comm	= null;
 			SqlDataReader		sdr		= null;
 			string strSql;
@@ -190,7 +190,7 @@ namespace WebUI.xn.article
 			}
 			comm.Dispose();
 			CMS.Business.xn.create.read rd = new CMS.Business.xn.create.read();
-            string strTemplet = Outdosoft.fun.FileSet.GetTextFile(ReadTemplet, CMS.Config.Web.GetCharset());
+            string strTemplet = rallarix.fun.FileSet.GetTextFile(ReadTemplet, CMS.Config.Web.GetCharset());
 			rd.Do(ArticleID, strTemplet, ref conn, this.Page);                       //生成文章页
 			conn.Close();
 			conn.Dispose();

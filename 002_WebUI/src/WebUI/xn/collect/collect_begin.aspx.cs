@@ -8,7 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using CMS.Business.xn.collect;
-using Outdosoft.fun;
+using rallarix.fun;
 using System.Threading;
 
 namespace WebUI.xn.collect

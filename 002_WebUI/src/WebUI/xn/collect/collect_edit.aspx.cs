@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using CMS.Business.xn.collect;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 using CMS.Config;
 using System.Data.SqlClient;

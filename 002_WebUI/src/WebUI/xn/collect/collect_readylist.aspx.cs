@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using CMS.Config;
 using CMS.Common;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.xn.collect;
 using CMS.Business.comm;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Web;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 using CMS.Config;
 

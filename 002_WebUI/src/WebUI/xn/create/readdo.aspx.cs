@@ -9,7 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using CMS.Config;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Business.comm;
 using CMS.Business.xn.create;
 

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using CMS.Business.xn.user;
 using CMS.Business.xn.comm;
 using CMS.Business.comm;
-using Outdosoft.fun;
+using rallarix.fun;
 
 namespace WebUI.xn.user
 {

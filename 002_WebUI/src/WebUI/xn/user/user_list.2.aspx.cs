@@ -94,9 +94,9 @@ namespace WebUI.xn.user
         /// </summary>
         int GetID()
         {
-            FindUserName = Outdosoft.fun.QueryStringSet.GetString("FindUserName");
-            NowPage = Outdosoft.fun.QueryStringSet.GetInt("NowPage");
-            DelUserIDS = Outdosoft.fun.QueryStringSet.GetString("DelUserIDS");
+            FindUserName = rallarix.fun.QueryStringSet.GetString("FindUserName");
+            NowPage = rallarix.fun.QueryStringSet.GetInt("NowPage");
+            DelUserIDS = rallarix.fun.QueryStringSet.GetString("DelUserIDS");
             ThisUrl = "user_list.aspx?NowPage=" + NowPage + "&FindUserName=" + FindUserName;
 
 

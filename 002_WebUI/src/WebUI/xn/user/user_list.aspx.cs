@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
-using Outdosoft.fun;
+using rallarix.fun;
 using CMS.Config;
 using CMS.Database.Structure;
 using CMS.Database.Operating;

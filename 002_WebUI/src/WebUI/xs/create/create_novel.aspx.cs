@@ -3,7 +3,7 @@ namespace WebUI.xs.create
     using CMS.Business.comm;
     using Novel;
     using Novel.Business.xs.create;
-    using Talnevia.fun;
+    using rallarix.fun;
     using System;
     using System.Data.SqlClient;
     using System.Web.UI;

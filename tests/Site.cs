@@ -11,7 +11,7 @@ namespace Tests
     /// A copy of the web root in a temporary folder, with its database and data files made from
     /// the scripts that ship with it, and an HttpContext with a session for one request.
     /// </summary>
-    public static class Site
+    public static partial class Site
     {
         public static readonly string Root = HostingEnvironment.IsHosted ? HttpRuntime.AppDomainAppPath : Make();
         static readonly Host host = HostingEnvironment.IsHosted ? null : (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", Root);

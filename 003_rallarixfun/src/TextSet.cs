@@ -130,18 +130,7 @@ namespace rallarix.fun
         public static string IsHaveBadWordS(string text, string[] badWords)
         {
             // The bad words found in text, joined with ","; "" when clean or there is no list.
-            List<string> found = new List<string>();
-            if (badWords != null)
-            {
-                foreach (string w in badWords)
-                {
-                    if ((w != "") && text.Contains(w) && !found.Contains(w))
-                    {
-                        found.Add(w);
-                    }
-                }
-            }
-            return string.Join(",", found.ToArray());
+            return (badWords == null) ? "" : GetKeywordsFromString(text, new List<string>(badWords));
         }
     }
 }

@@ -54,8 +54,6 @@ namespace WebUI.xn.user
 		/// </summary>
 		public user_edit()
 		{
-			//create the business layer
-			bu_user_edit = new bu_user_edit();
 		}
 		#endregion
 
@@ -67,6 +65,8 @@ namespace WebUI.xn.user
 		/// <param name="e"></param>
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			//create the business layer
+			bu_user_edit = new bu_user_edit();
 			//get the ID of the user to edit and of the current user
 			bu_user_edit.GetID();
 

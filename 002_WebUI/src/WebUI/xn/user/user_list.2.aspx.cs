@@ -12,141 +12,8 @@ using CMS.Business.comm;
 
 namespace WebUI.xn.user
 {
-    public class user_list : System.Web.UI.Page
+    public partial class user_list : System.Web.UI.Page
     {
-        private SqlConnection conn;
-        private string ConnectionString;
-        private CMS.Database.Structure.st_xn_User st_xn_User;
-        private string FindUserName, NowPage;
-        private string ThisUrl;//保存该页URL.被删除的时候返回到此链接
-        private string DelUserIDS;//待删除的用户ID组 
-
-        protected HtmlForm form1;
-        protected Label lab_PageTitle;
-        protected TextBox txt_UserName;
-        protected Button but_Find;
-        protected Button but_AddUser;
-        protected Literal lit_UserList;
-        protected TextBox txt_ThisUrl;
-        protected Button but_DEL;
-
-        public user_list()
-        {
-            ConnectionString = CMS.Config.DB.ConnectionString;
-            string MyUserID = CMS.Business.comm.UserID.GetUserID();//登陆用户ID
-            st_xn_User = CMS.Database.Operating.op_xn_User.GetData(MyUserID);//该用户数据
-        }
-
-        private bool IsHavePower()
-        {
-            bool bo = false;
-
-            bo = CMS.Business.comm.Power.IsHavePower(st_xn_User, "User_Add");
-            if (!bo)
-            {
-                bo = CMS.Business.comm.Power.IsHavePower(st_xn_User, "User_Edit");
-                if (!bo)
-                {
-                    bo = CMS.Business.comm.Power.IsHavePower(st_xn_User, "User_Del");
-                }
-            }
-
-            return bo;
-        }
-        protected void Page_Load(object sender, EventArgs e)
-        {
-            if (!IsHavePower())//没有相关权限的情况
-            {
-                Response.Redirect("../login.aspx");
-            }
-
-
-            init();
-        }
-        int init()
-        {
-            GetID();
-
-            txt_ThisUrl.Text = ThisUrl;
-
-            conn = new SqlConnection(ConnectionString);
-            conn.Open();
-
-
-            if (!this.Page.IsPostBack)
-            {
-                txt_UserName.Text = FindUserName;
-                but_DEL.Attributes.Add("onclick", "del();");
-            }
-
-            lit_UserList.Text = GetUserList();//显示用户列表
-
-
-        conn.Close();
-            conn.Dispose();
-
-
-
-            return 0;
-        }
-        /// <summary>
-        /// 读取ID号
-        /// </summary>
-        int GetID()
-        {
-            FindUserName = rallarix.fun.QueryStringSet.GetString("FindUserName");
-            NowPage = rallarix.fun.QueryStringSet.GetInt("NowPage");
-            DelUserIDS = rallarix.fun.QueryStringSet.GetString("DelUserIDS");
-            ThisUrl = "user_list.aspx?NowPage=" + NowPage + "&FindUserName=" + FindUserName;
-
-
-            //判断是否执行用户删除操作
-            if (DelUserIDS != "")
-            {
-                DelUserS();
-            }
-
-
-            if (FindUserName != "")
-            {
-                FindUserName = Server.UrlDecode(FindUserName);
-            }
-
-            return 0;
-        }
-        /// <summary>
-        /// 批量删除用户
-        /// </summary>
-        void DelUserS()
-        {
-            if (CMS.Business.comm.Power.IsHavePower(st_xn_User, "User_Del"))//有权限
-            {
-                conn = new SqlConnection(ConnectionString);
-                conn.Open();
-
-                SqlCommand comm = new SqlCommand();
-                comm.Connection = conn;
-
-                string[] DelArr = DelUserIDS.Split(',');//分离串,成数组
-                foreach (string DelID in DelArr)
-                {
-                    if (DelID != st_xn_User.ID)//不能删除自己
-                    {
-                        comm.CommandText = "delete [xn_User] where id=@id";
-                        comm.Parameters.AddWithValue("@id", DelID);
-                        comm.ExecuteNonQuery();
-                        comm.Parameters.Clear();
-                    }
-
-                }
-
-                comm.Dispose();
-                conn.Close();
-                conn.Dispose();
-
-                Response.Redirect(ThisUrl);//重新转向
-            }
-        }
         /// <summary>
         /// 加载用户列表
         /// </summary>
@@ -263,15 +130,6 @@ namespace WebUI.xn.user
 
 
             return sb.ToString();
-        }
-        protected void but_Find_Click(object sender, EventArgs e)//查找
-        {
-            FindUserName = txt_UserName.Text.Trim();
-            Response.Redirect("user_list.aspx?FindUserName=" + Server.UrlEncode(FindUserName));
-        }
-        protected void but_AddUser_Click(object sender, EventArgs e)
-        {
-            Response.Redirect("user_edit.aspx");
         }
     }
 }

@@ -486,7 +486,7 @@ namespace CMS.Business.xn.user
 
             st_xn_User st_User = new st_xn_User();
             st_User.UserName = UserName;
-            st_User.Password = MD5.GetMD5(Password);
+            st_User.Password = Password == "" ? null : MD5.GetMD5(Password);
             st_User.AddIP = Remote.GetClientIP();
             st_User.Power = "";
             if (User_Add)

@@ -167,7 +167,7 @@ namespace WebUI.xn.admin
                 {
                     if (newAllPicUrl != "," + AllPicUrl)
                     {
-                        UpdateNews(ArticleID, newAllPicUrl);
+                        UpdateNews(ArticleID, newAllPicUrl.Substring(1));
                     }
                 }
             }

@@ -24,32 +24,6 @@ public partial class xn_comment_admin : System.Web.UI.Page
         this.init();
     }
 
-    private void GetID()
-    {
-        com_ArticleID = Request.QueryString["ID"];
-        NowPage = Request.QueryString["p"];
-        if (!rallarix.fun.TextSet.IsInteger(com_ArticleID))
-        {
-            com_ArticleID = "0";
-        }
-        if (!rallarix.fun.TextSet.IsInteger(NowPage))
-        {
-            NowPage = "1";
-        }
-    }
-
-    private void init()
-    {
-        GetID();
-        conn = new SqlConnection(DB.ConnectionString);
-        conn.Open();
-        string Strs = this.GetCommentList();
-        lit_Pagination.Text = Pagination;
-        lit_CommentList.Text = Strs;
-        conn.Close();
-        conn.Dispose();
-    }
-
     private string GetCommentList()
     {
         int Count = 0;

@@ -32,20 +32,4 @@ public partial class xn_guestbook_del : System.Web.UI.Page
         conn.Dispose();
         Response.Redirect("guestbook_admin.aspx?p=" + NowPage);
     }
-
-    private void GetID()
-    {
-        com_ArticleID = "0";
-        NowPage = Request.QueryString["p"];
-        if (!rallarix.fun.TextSet.IsInteger(NowPage))
-        {
-            NowPage = "1";
-        }
-
-        com_ID = Request.QueryString["com_ID"];
-        if (!rallarix.fun.TextSet.IsInteger(com_ID))
-        {
-            com_ID = "0";
-        }
-    }
 }

@@ -67,7 +67,7 @@ public class xn_comment : System.Web.UI.Page {
 		SqlDataReader sdr = comm.ExecuteReader();
 		if (sdr.Read()) {
 			this.ArticleTitle	= sdr["Title"].ToString();
-			this.ArticleTitleWithLink = "<a href=\"" + Web.GetWebIndexUrl() + sdr["HtmlUrl"].ToString() + "\">" + this.ArticleTitle + "</a>";
+			this.ArticleTitleWithLink = "<a href=\"" + Web.GetWebIndexUrl() + ResolveUrl(sdr["HtmlUrl"].ToString()) + "\">" + this.ArticleTitle + "</a>";
 		}
 		sdr.Close();
 		sdr.Dispose();

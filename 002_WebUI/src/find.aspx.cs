@@ -159,7 +159,7 @@ public partial class xn_find : System.Web.UI.Page
             if (HaveCaption)
             {
                 Strs = Strs.Replace("{#Caption#}", Caption);
-                Strs = Strs.Replace("{#Folder#}", WebIndexUrl + Folder);
+                Strs = Strs.Replace("{#Folder#}", WebIndexUrl + this.Page.ResolveUrl(Folder));
             }
             if (HavePicUrl)
             {

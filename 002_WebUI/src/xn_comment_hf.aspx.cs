@@ -95,7 +95,7 @@ public class xn_comment_hf : System.Web.UI.Page
         if (reader.Read())
         {
             ArticleTitle = reader["Title"].ToString();
-            ArticleTitleWithLink = "<a href=\"" + CMS.Config.Web.GetWebIndexUrl() + reader["HtmlUrl"].ToString() + "\" target=\"_blank\">" + ArticleTitle + "</a>";
+            ArticleTitleWithLink = "<a href=\"" + CMS.Config.Web.GetWebIndexUrl() + ResolveUrl(reader["HtmlUrl"].ToString()) + "\" target=\"_blank\">" + ArticleTitle + "</a>";
         }
         reader.Close();
         reader.Dispose();

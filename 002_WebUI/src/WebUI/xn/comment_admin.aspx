@@ -1,0 +1,11 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="xn_comment_admin" %>
+<!DOCTYPE html>
+<html>
+<head><title>评论管理</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:Literal ID="lit_CommentList" runat="server" />
+<p><asp:Literal ID="lit_Pagination" runat="server" /></p>
+</form>
+</body>
+</html>

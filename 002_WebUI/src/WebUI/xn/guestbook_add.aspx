@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" ValidateRequest="false" Inherits="xn_guestbook_add" %>

@@ -30,85 +30,6 @@ public partial class xn_find : System.Web.UI.Page
         Response.Write(Templet);
     }
 
-    private void GetID()
-    {
-        FindKey = Request.QueryString["k"];
-        NowPage = Request.QueryString["p"];
-
-        if (String.IsNullOrEmpty(FindKey))
-        {
-            FindKey = "";
-        }
-        else
-        {
-            FindKey = System.Web.HttpUtility.HtmlEncode(System.Web.HttpUtility.UrlDecode(FindKey));
-        }
-
-        if (!rallarix.fun.TextSet.IsInteger(NowPage))
-        {
-            NowPage = "1";
-        }
-    }
-
-    private void init()
-    {
-        this.GetID();
-
-        Charset = Web.GetCharset();//获取编码
-        WebIndexUrl = Web.WebIndexUrl;
-        Templet = FileSet.GetTextFile(Img.TempletPath + "/find.html", Charset);
-
-        conn = new SqlConnection(DB.ConnectionString);
-        conn.Open();
-        List<string> Array = TextSet.GetAllMidStr(Templet, "{$", "$}", false);
-        int Iii;
-        for (Iii = 0; Iii < Array.Count; Iii++)
-        {
-            Templet = Templet.Replace("{$" + Array[Iii].ToString() + "$}", this.ReplaceXNLabel(Array[Iii].ToString(), ref conn));
-        }
-        //替换针对页面数据展示需要分页的处理区
-        String XNLableBigBig = rallarix.fun.TextSet.GetMidStr(Templet, "{*$", "$*}");
-        if (XNLableBigBig != "")
-        {
-            Array.Clear();
-            Array = comm.GetXNLabel(XNLableBigBig);
-            if (Array[0].ToString().ToLower() == "sortwithpage")//第一个标签
-            {
-                int Temp = Array.Count;
-                if (Temp == 13)
-                {
-                    this.SetSortArtWithPage(Convert.ToInt32(Array[1]), Array[2].ToString(), Array[3].ToString(), Convert.ToInt32(Array[4]), Convert.ToInt32(Array[5]), Convert.ToInt32(Array[6]), Array[7].ToString(), Array[8].ToString(), Array[9].ToString(), Array[10].ToString(), Array[11].ToString(), Array[12].ToString(), "{*$" + XNLableBigBig + "$*}", Templet, ref conn);
-                }
-            }
-        }//结束
-
-        conn.Close();
-        conn.Dispose();
-    }
-
-    //返回替换后的字符串
-    private string ReplaceXNLabel(string XNLable, ref SqlConnection conn)
-    {
-        List<string> Array = comm.GetXNLabel(XNLable);
-        switch (Array[0].ToString().ToLower())
-        {
-            case "getsortartlist"://获取栏目文章列表
-                int Temp = Array.Count;
-                if (Temp == 10)
-                {
-                    XNLable = comm.GetSortArtList(Convert.ToInt32(Array[1]), Convert.ToInt32(Array[2]), Array[3].ToString(), Array[4].ToString(), Array[5].ToString(), Convert.ToInt32(Array[6]), Array[7].ToString(), Array[8].ToString(), Array[9].ToString(), ref conn,this.Page);
-                }
-                break;
-            case "findkey":
-                XNLable = FindKey;
-                break;
-            default:
-                XNLable = "{$" + XNLable + "$}";
-                break;
-        }
-        return XNLable;
-    }
-
     //获取栏目下文章
     private int SetSortArtWithPage(int OneCount, string Where, string Order, int ContentLength, int PageType, int MaxOtherPageCount, string TempBigL, string TempBigR, string TempJiShu, string TempOuShu, string TempJiOuJieShu, string TempXHT, string XNLable, String TempletBak, ref SqlConnection conn)
     {
@@ -238,7 +159,7 @@ public partial class xn_find : System.Web.UI.Page
             if (HaveCaption)
             {
                 Strs = Strs.Replace("{#Caption#}", Caption);
-                Strs = Strs.Replace("{#Folder#}", WebIndexUrl + Folder);
+                Strs = Strs.Replace("{#Folder#}", WebIndexUrl + this.Page.ResolveUrl(Folder));
             }
             if (HavePicUrl)
             {

@@ -141,3 +141,34 @@ INSERT INTO [xn_User] ([UserName], [Password], [AddIP], [LoginTimes], [Power]) V
   'admin', '21232F297A57A5A743894A0E4A801FC3', '127.0.0.1', 0,
   'System_Admin,User_Add,User_Edit,User_Del,UserSelf_Edit,Sort_Add,Sort_Edit,Sort_Del,Sort_Unite,One_Admin,Article_Add,Article_Edit,Article_Del,ArticleSelf_Edit,ArticleSelf_Del,GuestBook_Admin,Comment_Admin,Link_Admin,Collect_Admin,Create_Admin,Watermark_Admin');
 -- The root category (ParentID -1) is not seeded: sort_list.aspx inserts it when it is missing.
+
+-- Novel module (Novel.* in 001_CMS/src/Novel): categories, novels, chapters. Novel.Config.ConnectionString
+-- (xs_ConnectionString) defaults to this database.
+CREATE TABLE [xs_Sort] (
+  [id]         INTEGER PRIMARY KEY AUTOINCREMENT,
+  [Caption]    TEXT COLLATE NOCASE                            -- category name as the novel site gives it
+);
+
+CREATE TABLE [xs_Novel] (
+  [id]         INTEGER PRIMARY KEY AUTOINCREMENT,
+  [Name]       TEXT COLLATE NOCASE,                           -- name + author: a novel is stored once
+  [Author]     TEXT COLLATE NOCASE,
+  [Summary]    TEXT,
+  [SortID]     INTEGER NOT NULL DEFAULT 0,                    -- -> xs_Sort.id
+  [UpdateTime] TEXT,                                          -- as the novel site writes it
+  [StateName]  TEXT,
+  [PicUrl]     TEXT,
+  [VolumeUrl]  TEXT,                                          -- chapter index page
+  [FromUrl]    TEXT,                                          -- the novel's page
+  [AddTime]    DATETIME DEFAULT (datetime('now','localtime'))
+);
+
+CREATE TABLE [xs_Chapter] (
+  [id]         INTEGER PRIMARY KEY AUTOINCREMENT,             -- order of the chapters
+  [NovelID]    INTEGER NOT NULL,                              -- -> xs_Novel.id
+  [VolumeName] TEXT,
+  [Name]       TEXT,
+  [Content]    TEXT,                                          -- HTML
+  [FromUrl]    TEXT,                                          -- a chapter page is stored once a novel
+  [AddTime]    DATETIME DEFAULT (datetime('now','localtime'))
+);

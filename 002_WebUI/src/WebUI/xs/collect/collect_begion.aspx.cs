@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
+using System.Collections.Generic;
 using Novel.Database.Structure;
 using Novel.Business.xs.collect;
 
@@ -93,6 +94,74 @@ namespace WebUI.xs.collect
             Init();
 
             CollectSet.BeginCollectOneListPage("http://www.junzitang.com/files/article/toplastupdate/0/1.htm",ref st_xs_Collect);
+            CollectOneNovel("http://www.junzitang.com/files/article/info/24/24570.htm", ref st_xs_Collect);
+        }
+
+        /// <summary>
+        /// 根据小说的主页URL采集小说和章节
+        /// </summary>
+        /// <param name="FromUrl">小说主页URL</param>
+        /// <param name="st_xs_Collect">采集设置结构</param>
+        /// <returns>错误信息，为空表示采集过程无错误</returns>
+        private string CollectOneNovel(string FromUrl, ref Novel.Database.Structure.st_xs_Collect st_xs_Collect)
+        {
+            string ErrorString = null;
+            Response.Write("========================================================<br />");
+
+            //一、分析小说主页
+            Response.Write("正在分析小说URL <a href=\"" + FromUrl + "\" target=\"_blank\">" + FromUrl + "</a><br />");
+            Response.Flush();
+            Novel.Database.Structure.st_xs_Novel st_xs_NovelNew = new Novel.Database.Structure.st_xs_Novel();
+            ErrorString = Novel.Business.xs.collect.CollectSet.GetNovel(ref st_xs_NovelNew, FromUrl, ref st_xs_Collect);
+            if (ErrorString != "")
+            {
+                Response.Write(ErrorString);
+                return ErrorString;
+            }
+
+            //二、采集小说列表，保存小说
+            Response.Write("正在采集小说《<a href=\"" + FromUrl + "\" target=\"_blank\">" + HttpUtility.HtmlEncode(st_xs_NovelNew.Name) + "</a>》<br />");
+            Response.Flush();
+            st_xs_NovelNew.ID = Novel.Database.Operating.op_xs_Novel.Insert(st_xs_NovelNew);
+
+            if (st_xs_NovelNew.ID == "0")
+            {
+                st_xs_NovelNew.ID = Novel.Database.Operating.op_xs_Novel.GetID(st_xs_NovelNew.Name, st_xs_NovelNew.Author);
+                Response.Write("小说《"+ HttpUtility.HtmlEncode(st_xs_NovelNew.Name) +"》已存在，下面检查更新章节<br />");
+            }
+            else
+            {
+                Response.Write("成功保存小说《" + HttpUtility.HtmlEncode(st_xs_NovelNew.Name) + "》下面开始采集章节<br />");
+            }
+            Response.Flush();
+
+            //三、采集章节首页，获得章节列表
+            List<string> ChapterUrlS = new List<string>();
+            ChapterUrlS = Novel.Business.xs.collect.CollectSet.GetChapterUrlS(st_xs_NovelNew.NovelVolumeURLForCollect,
+                ref st_xs_Collect, ref ErrorString);
+            if (ChapterUrlS.Count == 0)
+            {
+                Response.Write(ErrorString);
+                return ErrorString;
+            }
+
+            //四、逐一章节进行采集保存
+            foreach (string ChapterUrl in ChapterUrlS)
+            {
+                Response.Write("正在采集章节" + HttpUtility.HtmlEncode(ChapterUrl) + "<br />");
+
+                Novel.Database.Structure.st_xs_Chapter st_xs_ChapterNew = new Novel.Database.Structure.st_xs_Chapter();
+                ErrorString = Novel.Business.xs.collect.CollectSet.GetChapter(ref st_xs_ChapterNew, ChapterUrl, ref st_xs_Collect);
+                if (ErrorString != "")
+                {
+                    Response.Write(ErrorString);
+                }
+                else
+                {
+                    Response.Write(st_xs_ChapterNew.Content);
+                }
+            }
+            return ErrorString;
         }
     }
 }

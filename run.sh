@@ -7,6 +7,7 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1000))}
 WEB=$PWD/002_WebUI/src/WebUI
 TMP=$(mktemp -d)
+chmod 755 "$TMP"  # the nginx workers (not root) write request bodies and replies under it
 
 dotnet build WebUI.csproj -nologo -v q
 mkdir -p "$WEB/App_Data"

@@ -135,7 +135,7 @@ namespace WebUI.xn.collect
                 Response.Write("\t    clearInterval(timer);\r\n");
                 // Reloads this page after the countdown, carrying the item ID and the next page
                 // number.
-                Response.Write("\t\twindow.location = \"collect_begin.aspx?ItemID=" + CjItem.id + "&amp;page=" + n.ToString() + "\";\r\n");
+                Response.Write("\t\twindow.location = \"collect_begin.aspx?ItemID=" + CjItem.id + "&page=" + n.ToString() + "\";\r\n");
                 Response.Write("\t}\r\n");
                 Response.Write("\tvar i = 1;\r\n");
                 Response.Write("\tfunction dis()\r\n");

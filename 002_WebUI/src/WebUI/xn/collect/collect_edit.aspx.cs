@@ -54,6 +54,14 @@ namespace WebUI.xn.collect
             }
         }
         /// <summary>
+        /// Writes without indentation: Mono puts the indentation between a multi-line box's opening
+        /// tag and its text, and the browser would post it back as part of every marker.
+        /// </summary>
+        protected override HtmlTextWriter CreateHtmlTextWriter(System.IO.TextWriter tw)
+        {
+            return new HtmlTextWriter(tw, "");
+        }
+        /// <summary>
         /// A missing or non-integer ItemID becomes "0", which the page treats as a new item.
         /// </summary>
         private int GetID()

@@ -24,7 +24,12 @@ namespace Tests
 
         public class Host : MarshalByRefObject
         {
-            public void Run(Action body) { body(); }
+            public void Run(Action body)
+            {
+                // Exceptions cross back to the test as text: not every one can be deserialized there.
+                try { body(); }
+                catch (Exception e) when (!(e is Xunit.Sdk.XunitException)) { throw new Exception(e.ToString()); }
+            }
         }
 
         static string Make()

@@ -19,6 +19,7 @@ namespace System.Data.SqlClient
     {
         readonly string connectionString;
         internal SqliteConnection Inner;
+        internal readonly List<SqliteBridge.Rows> Readers = new List<SqliteBridge.Rows>(); // closed with the connection, as SQL Server does
 
         public SqlConnection(string connectionString)
         {
@@ -36,6 +37,8 @@ namespace System.Data.SqlClient
         {
             if (Inner != null)
             {
+                Readers.ForEach(r => r.Close());
+                Readers.Clear();
                 Inner.Close();
                 Inner.Dispose();
                 Inner = null;
@@ -121,7 +124,10 @@ namespace System.Data.SqlClient
             SqliteCommand c = Build();
             try
             {
-                return new SqlDataReader(new SqliteBridge.Rows(c, c.ExecuteReader()));
+                SqliteBridge.Rows rows = new SqliteBridge.Rows(c, c.ExecuteReader());
+                Connection.Readers.RemoveAll(r => r.Closed);
+                Connection.Readers.Add(rows);
+                return new SqlDataReader(rows);
             }
             catch
             {
@@ -459,6 +465,7 @@ namespace System.Data.SqlClient
             readonly SqliteDataReader reader;
             readonly Dictionary<string, int> ordinals = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             bool closed;
+            internal bool Closed { get { return closed; } }
 
             internal Rows(SqliteCommand command, SqliteDataReader reader)
             {

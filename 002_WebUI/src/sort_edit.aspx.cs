@@ -382,7 +382,7 @@ public class sort_edit : System.Web.UI.Page
     private bool IsHave()
     {
         bool Have;
-        string SqlStr = "select top 1 Caption, Folder, Title from [xn_Sort] where Folder=@Folder and id<>" + SortID;
+        string SqlStr = "select top 1 Caption, Folder, Title from [xn_Sort] where Folder=@Folder and id<>" + (IsEdit ? SortID : "0");
         SqlCommand cmd = new SqlCommand(SqlStr, conn);
         cmd.Parameters.AddWithValue("@Folder", Folder ?? "");
         SqlDataReader dr = cmd.ExecuteReader();

@@ -122,7 +122,7 @@ namespace Tests
             Site.Run(() =>
             {
                 string big = Picture("big.png", 60, true), bad = Picture("bad.png", 50, true), tiny = Picture("tiny.png", 4, false);
-                Site.Sql("insert into xn_Sort (id, Caption, ParentID, ChildCount, Depth) values (81, 'a', -1, 1, 0), (82, 'b', 81, 0, 1)");
+                Site.Sql("insert into xn_Sort (id, Caption, ParentID, ChildCount, Depth) values (81, 'a', 0, 1, 0), (82, 'b', 81, 0, 1)");
                 string trimmed = Article("好图后坏图", 82, "", big, big + "," + bad + "," + big);
                 string tinyFirst = Article("小图在前", 81, "", tiny, tiny + "," + big);
                 string remote = Article("远程图", 82, "", "http://127.0.0.1:1/r.png", "http://127.0.0.1:1/r.png");

@@ -63,7 +63,7 @@ namespace Tests
             Site.Run(() =>
             {
                 Site.Sql("insert into xn_Comment (com_Content,com_IP,com_QQH,com_HaveHF,com_HFContent) values ('公开留言','10.1.2.3',0,1,'公开回复'),('秘密留言','10.1.2.4',1,1,'秘密回复')");
-                string page = Render(new xn_guestbook(), Site.Request("xn/guestbook.aspx"));
+                string page = Render(new xn_guestbook { AppRelativeVirtualPath = "~/xn/guestbook.aspx" }, Site.Request("xn/guestbook.aspx"));
                 Assert.Contains("公开留言", page);
                 Assert.Contains("公开回复", page);
                 Assert.DoesNotContain("秘密", page);

@@ -15,7 +15,7 @@ DB=$(sed -n 's/.*key="xn_ConnectionString".*database *= *\([^;"]*\).*/\1/p' "$WE
 [ -f "$WEB/xn/db/Keywords.mdb" ] || sqlite3 "$WEB/xn/db/Keywords.mdb" < "$WEB/xn/db/Keywords.sql"
 [ -f "$WEB/xn/IP/IPAddress.mdb" ] || sqlite3 "$WEB/xn/IP/IPAddress.mdb" < "$WEB/xn/IP/IPAddress.sql"
 
-sed -e "s|TMP|$TMP|g" -e "s|FCGI_PORT|$FCGI_PORT|g" -e "s|PORT|$PORT|g" host/nginx.conf > "$TMP/nginx.conf"
+sed -e "s|TMP|$TMP|g" -e "s|FCGI_PORT|$FCGI_PORT|g" -e "s|PORT|$PORT|g" -e "s|WEB|$WEB|g" host/nginx.conf > "$TMP/nginx.conf"
 export MONO_IOMAP=all
 fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:"$FCGI_PORT" --printlog &
 MONO_PID=$!

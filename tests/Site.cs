@@ -28,7 +28,7 @@ namespace Tests
             {
                 // Exceptions cross back to the test as text: not every one can be deserialized there.
                 try { body(); }
-                catch (Exception e) when (!(e is Xunit.Sdk.XunitException)) { throw new Exception(e.ToString()); }
+                catch (Exception e) { throw new Exception(e.ToString()); }
             }
         }
 

@@ -58,13 +58,13 @@ namespace Tests
         {
             Site.Run(() =>
             {
-                string root = Root(), rootChildren = Sort("根栏目", "ChildCount");
+                string root = Root(), rootChildren = Site.Sql("select ChildCount from xn_Sort where id=" + root);
                 SaveSort("id=" + root, "树甲", "tree_a", root);
                 string a = Sort("树甲", "id");
                 SaveSort("id=" + root, "树乙", "tree_b", root);
                 string b = Sort("树乙", "id");
                 SaveSort("id=" + a, "树丙", "", a);
-                Assert.Equal(int.Parse(rootChildren) + 2, int.Parse(Sort("根栏目", "ChildCount")));
+                Assert.Equal(int.Parse(rootChildren) + 2, int.Parse(Site.Sql("select ChildCount from xn_Sort where id=" + root)));
                 Assert.Equal("1", Sort("树甲", "ChildCount"));
                 Assert.Equal("2|~/sb", Sort("树丙", "Depth || '|' || Folder"));
 
@@ -109,7 +109,7 @@ namespace Tests
                 string root = Root();
                 SaveSort("id=" + root, "并甲", "unite_a", root);
                 SaveSort("id=" + root, "并乙", "unite_b", root);
-                string a = Sort("并甲", "id"), b = Sort("并乙", "id"), count = Sort("根栏目", "ChildCount");
+                string a = Sort("并甲", "id"), b = Sort("并乙", "id"), count = Site.Sql("select ChildCount from xn_Sort where id=" + root);
                 Site.Sql("insert into xn_Article (Title, SortID) values ('并文一', " + a + "), ('并文二', " + a + ")");
                 var p = Page<xn_sort_sort_unite>("sort_unite.aspx", "");
 
@@ -121,7 +121,7 @@ namespace Tests
                 Pick(Field<DropDownList>(p, "ddl_SortIDA"), a);
                 Assert.Equal(0, Call(p, "Unite", true));
                 Assert.Equal("2|0", Site.Sql("select count(*) from xn_Article where SortID=" + b) + "|" + Sort("并甲", "count(*)"));
-                Assert.Equal(int.Parse(count) - 1, int.Parse(Sort("根栏目", "ChildCount")));
+                Assert.Equal(int.Parse(count) - 1, int.Parse(Site.Sql("select ChildCount from xn_Sort where id=" + root)));
             });
         }
 

@@ -136,5 +136,41 @@ namespace Tests
                 Assert.True(stamped);
             }
         }
+
+        [Fact]
+        public void SavedPictureSettingsAreReadAfterTheRestart()
+        {
+            string config = File.ReadAllText(Site.Root + "web.config");
+            try
+            {
+                var apart = Site.Apart(() =>
+                {
+                    var thumbnail = Site.NewPage<WebUI.xn.Watermark.Thumbnail_Edit>("xn/Watermark/Thumbnail_Edit.aspx");
+                    Site.Field<TextBox>(thumbnail, "txt_Width").Text = "120";
+                    Site.Field<TextBox>(thumbnail, "txt_Height").Text = "90";
+                    Site.Field<RadioButton>(thumbnail, "rad_Type2").Checked = true;
+                    Site.Click(thumbnail, "but_Save_Click");
+                    var watermark = Site.NewPage<xn_Watermark_Watermark_Edit>("xn/Watermark/Watermark_Edit.aspx");
+                    Site.Field<TextBox>(watermark, "txt_wz").Text = "5";
+                    Site.Field<TextBox>(watermark, "txt_tmd").Text = "3";
+                    Site.Field<TextBox>(watermark, "txt_SYWZ").Text = "XN";
+                    Site.Field<TextBox>(watermark, "txt_WZDX").Text = "20";
+                    Site.Field<RadioButton>(watermark, "rad_Type2").Checked = true;
+                    Site.Click(watermark, "but_Save_Click");
+                });
+                // The settings are read when the site starts: the save restarts it once its reply is done.
+                Assert.True(Site.Restarted(apart));
+                Site.Apart(() =>
+                {
+                    Site.Request("xn/Watermark/Thumbnail_Edit.aspx");
+                    Assert.Equal("120 90 2 5 3 XN 20 2", string.Join(" ", Img.ThumbnailWidth, Img.ThumbnailHeight, Img.ThumbnailMode,
+                        Img.WatermarkStatus, Img.WatermarkTransparency, Img.WatermarkText, Img.WatermarkTextSize, Img.WatermarkType));
+                });
+            }
+            finally
+            {
+                File.WriteAllText(Site.Root + "web.config", config);
+            }
+        }
     }
 }

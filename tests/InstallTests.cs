@@ -21,7 +21,8 @@ namespace Tests
         [Fact]
         public void NextWritesTheConnectionStringAndStepTwo()
         {
-            Site.Run(() =>
+            // In an application of its own: the save restarts it a moment later.
+            Site.Apart(() =>
             {
                 string config = File.ReadAllText(Site.Root + "web.config");
                 try

@@ -22,6 +22,25 @@ namespace Tests
             if (host == null) body(); else host.Run(body);
         }
 
+        /// <summary>Runs a body in an application of its own on the same web root, which a save of web.config restarts.</summary>
+        public static Host Apart(Action body)
+        {
+            var apart = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", Root);
+            apart.Run(body);
+            return apart;
+        }
+
+        /// <summary>True once the application has been unloaded, within 5 seconds.</summary>
+        public static bool Restarted(Host apart)
+        {
+            for (int i = 0; i < 50; i++, System.Threading.Thread.Sleep(100))
+            {
+                try { apart.Run(() => { }); }
+                catch (AppDomainUnloadedException) { return true; }
+            }
+            return false;
+        }
+
         public class Host : MarshalByRefObject
         {
             public void Run(Action body)

@@ -1,42 +1,33 @@
 namespace rallarix.fun
 {
-    using System;
+    using System.Configuration;
+    using System.Threading;
     using System.Web;
-    using System.Xml;
+    using System.Web.Configuration;
 
     public class XmlSet
     {
+        // Restarts the site a moment after the last save, as a changed web.config does.
+        private static readonly Timer restart = new Timer(delegate { HttpRuntime.UnloadAppDomain(); });
+
         public static void appSettingsEdit(string key, string value)
         {
-            // Adds or updates <appSettings><add key value/> in the site's web.config.
-            string path = (HttpContext.Current != null)
-                ? HttpContext.Current.Server.MapPath("~/web.config")
-                : AppDomain.CurrentDomain.BaseDirectory + "web.config";
-            XmlDocument doc = new XmlDocument();
-            doc.Load(path);
-            XmlElement root = doc.DocumentElement;
-            XmlElement app = root["appSettings"];
-            if (app == null)
+            // Adds or updates <appSettings><add key value/> in the site's web.config. Saving through
+            // WebConfigurationManager holds off the restart that the file's change would set off at
+            // once (under Mono it unloads the site in the middle of this request and of the writing);
+            // the timer restarts it after the reply, so that settings read at start take the value.
+            Configuration config = WebConfigurationManager.OpenWebConfiguration("~");
+            KeyValueConfigurationCollection settings = config.AppSettings.Settings;
+            if (settings[key] == null)
             {
-                app = doc.CreateElement("appSettings", root.NamespaceURI);
-                root.AppendChild(app);
+                settings.Add(key, value);
             }
-            XmlElement add = null;
-            foreach (XmlNode n in app.ChildNodes)
+            else
             {
-                if ((n.Name == "add") && (((XmlElement) n).GetAttribute("key") == key))
-                {
-                    add = (XmlElement) n;
-                }
+                settings[key].Value = value;
             }
-            if (add == null)
-            {
-                add = doc.CreateElement("add", root.NamespaceURI);
-                add.SetAttribute("key", key);
-                app.AppendChild(add);
-            }
-            add.SetAttribute("value", value);
-            doc.Save(path);
+            config.Save(ConfigurationSaveMode.Minimal);
+            restart.Change(1000, Timeout.Infinite);
         }
     }
 }

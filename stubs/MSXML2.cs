@@ -1,4 +1,7 @@
 // Stands in for the MSXML2 COM type library (Interop.MSXML2, Windows only): XMLHTTP does a real synchronous request with HttpWebRequest.
+// As XMLHTTP does, send completes on any HTTP answer, error statuses (404, 500) included: readyState 4 and
+// responseBody holding the body the server sent. It throws only when no answer comes (no connection, unknown
+// host, timeout).
 namespace MSXML2
 {
     using System;
@@ -44,8 +47,20 @@ namespace MSXML2
         public void send(object varBody)
         {
             // Blocks until the whole response is read; the body is not sent (callers pass null).
-            // Network errors and HTTP error statuses throw, as a failed COM call would.
-            using (WebResponse response = request.GetResponse())
+            WebResponse answer;
+            try
+            {
+                answer = request.GetResponse();
+            }
+            catch (WebException e)
+            {
+                if (e.Response == null)
+                {
+                    throw;
+                }
+                answer = e.Response;
+            }
+            using (WebResponse response = answer)
             using (Stream stream = response.GetResponseStream())
             using (MemoryStream buffer = new MemoryStream())
             {

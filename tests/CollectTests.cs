@@ -16,7 +16,7 @@ namespace Tests
 {
     public class CollectTests
     {
-        /// <summary>Serves gb2312 pages on 127.0.0.1: lN.html lists aN.html; only a1.html and a2.html answer.</summary>
+        /// <summary>Serves gb2312 pages on 127.0.0.1: lN.html lists aN.html; only a1.html and a2.html are found, the rest answer a 404 page.</summary>
         static string Serve()
         {
             var tcp = new TcpListener(IPAddress.Loopback, 0);
@@ -35,7 +35,7 @@ namespace Tests
                     string html = name.StartsWith("l") ? "<ul><li><a href=\"a" + name[1] + ".html\">x</a></li></ul>"
                         : name == "a1.html" || name == "a2.html" ? "<h1>采集新闻" + name[1] + "</h1><i>作者甲</i><div>正文" + name[1] + "</div>" : null;
                     c.Response.StatusCode = html == null ? 404 : 200;
-                    byte[] body = Encoding.GetEncoding("gb2312").GetBytes(html ?? "");
+                    byte[] body = Encoding.GetEncoding("gb2312").GetBytes(html ?? "<p>找不到网页</p>");
                     c.Response.OutputStream.Write(body, 0, body.Length);
                     c.Response.Close();
                 }
@@ -110,14 +110,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ListOrArticleThatDoesNotAnswerEndsInAMessage()
+        public void ListOrArticleThatIsNotFoundEndsInAMessage()
         {
             Site.Run(() =>
             {
                 string root = Serve();
-                Assert.Contains("获取整个列表页失败", Begin("ItemID=" + Job(root + "none.html", "")));
-                Assert.Contains("获取目标内容页失败", Begin("ItemID=" + Job(root + "l9.html", "")));
-                Assert.Equal("", Remote.GetHtmlCode("http://127.0.0.1:1/", "gb2312"));
+                Assert.Contains("获取列表部分源码出错", Begin("ItemID=" + Job(root + "none.html", "")));
+                Assert.Contains("获取不到Title", Begin("ItemID=" + Job(root + "l9.html", "")));
+                Assert.Throws<WebException>(() => Remote.GetHtmlCode("http://127.0.0.1:1/", "gb2312"));
             });
         }
 

@@ -161,6 +161,24 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void HotListPagerLinksOnlyPagesThatAreWritten()
+        {
+            Site.Run(() =>
+            {
+                Seed();
+                var page = Site.NewPage<WebUI.xn.create.create_hot>("xn/create/create_hot.aspx");
+                page.AppRelativeVirtualPath = "~/xn/create/create_hot.aspx";
+                Site.Click(page, "but_Begin_Click");
+                string pager = Written("hot/index.html").Split(new[] { "<div id=\"pagination\">" }, 0)[1];
+                var links = System.Text.RegularExpressions.Regex.Matches(pager, "href=\"[^\"]*/hot/([^\"]*)\"");
+                Assert.NotEmpty(links);
+                // Page 1 is hot/index.html, so a one-page list's last-page link is the folder itself.
+                foreach (System.Text.RegularExpressions.Match link in links)
+                    Assert.True(File.Exists(Site.Root + "hot/" + (link.Groups[1].Value == "" ? "index.html" : link.Groups[1].Value)), link.Value);
+            });
+        }
+
         static List<string> Rows(int page, bool asc)
         {
             object conn = Open();

@@ -146,7 +146,7 @@ namespace CMS.Business.comm
             {
                 str = str + "<a href=\"" + Url + "p_" + Convert.ToString(NowPage + 1) + ".html\">" + html_Next + "</a> ";
             }
-            str = str + "<a href=\"" + Url +"p_"+ Convert.ToString(MaxPage) + ".html\">" + html_Last + "</a>";
+            str = str + "<a href=\"" + Url + (MaxPage != 1 ? "p_" + Convert.ToString(MaxPage) + ".html" : "") + "\">" + html_Last + "</a>";
             int startPage = NowPage - MaxOtherPageCount / 2 < 1 ? 1 : NowPage - MaxOtherPageCount / 2;
             int endPage = startPage + MaxOtherPageCount;
             endPage = endPage > MaxPage ? MaxPage : endPage;

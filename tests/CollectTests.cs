@@ -1,7 +1,10 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -19,6 +22,13 @@ namespace Tests
         /// <summary>Serves gb2312 pages on 127.0.0.1: lN.html lists aN.html; only a1.html and a2.html are found, the rest answer a 404 page.</summary>
         static string Serve()
         {
+            return Serve(name => name.StartsWith("l") ? "<ul><li><a href=\"a" + name[1] + ".html\">x</a></li></ul>"
+                : name == "a1.html" || name == "a2.html" ? "<h1>采集新闻" + name[1] + "</h1><i>作者甲</i><div>正文" + name[1] + "</div>" : null);
+        }
+
+        /// <summary>Serves on 127.0.0.1 the gb2312 page that html gives for a path (null: a 404 page), and a red PNG for any *.png.</summary>
+        static string Serve(Func<string, string> html)
+        {
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
             string root = "http://127.0.0.1:" + ((IPEndPoint)tcp.LocalEndpoint).Port + "/";
@@ -32,15 +42,25 @@ namespace Tests
                 {
                     HttpListenerContext c = http.GetContext();
                     string name = c.Request.Url.AbsolutePath.TrimStart('/');
-                    string html = name.StartsWith("l") ? "<ul><li><a href=\"a" + name[1] + ".html\">x</a></li></ul>"
-                        : name == "a1.html" || name == "a2.html" ? "<h1>采集新闻" + name[1] + "</h1><i>作者甲</i><div>正文" + name[1] + "</div>" : null;
-                    c.Response.StatusCode = html == null ? 404 : 200;
-                    byte[] body = Encoding.GetEncoding("gb2312").GetBytes(html ?? "<p>找不到网页</p>");
+                    string page = html(name);
+                    c.Response.StatusCode = page == null && !name.EndsWith(".png") ? 404 : 200;
+                    byte[] body = name.EndsWith(".png") ? Png() : Encoding.GetEncoding("gb2312").GetBytes(page ?? "<p>找不到网页</p>");
                     c.Response.OutputStream.Write(body, 0, body.Length);
                     c.Response.Close();
                 }
             }) { IsBackground = true }.Start();
             return root;
+        }
+
+        static byte[] Png()
+        {
+            using (var bmp = new Bitmap(100, 100))
+            using (var png = new MemoryStream())
+            {
+                using (var g = Graphics.FromImage(bmp)) g.Clear(Color.Red);
+                bmp.Save(png, ImageFormat.Png);
+                return png.ToArray();
+            }
         }
 
         /// <summary>Stores a job the way collect_edit does and returns its id.</summary>
@@ -138,6 +158,57 @@ namespace Tests
                 Assert.Equal(id, item.id);
                 Assert.Equal("job-复件|first", Site.Sql("select ItemName||'|'||LastCollectPage from xn_Collect where id=" + id));
                 Assert.False(new CollectItem("999999").GetCollectItem());
+                // collect_list's copy loads the source into an item that was made as "0".
+                var copy = new CollectItem("0");
+                Assert.True(copy.GetCollectItem(id));
+                Assert.Equal("job-复件", copy.ItemName);
+            });
+        }
+
+        [Fact]
+        public void RunStripsStylesWhenAskedAndStampsPicturesByTheWatermarkFlag()
+        {
+            Site.Run(() =>
+            {
+                string root = Serve(name => name.StartsWith("l") ? "<ul><li><a href=\"a" + name[1] + ".html\">x</a></li></ul>"
+                    : "<h1>图文" + name[1] + "</h1><div><p style=\"color:red\">正文</p><img src=\"p.png\" /></div>");
+                var type = typeof(CMS.Config.Img).GetField("_WatermarkType", BindingFlags.Static | BindingFlags.NonPublic);
+                object before = type.GetValue(null);
+                type.SetValue(null, 1);
+                try
+                {
+                    // Watermark off, thumbnail on: the saved picture is the one served. Then the reverse: it is stamped.
+                    string off = Job(root + "l3.html", ""), on = Job(root + "l4.html", "");
+                    Site.Sql("update xn_Collect set IsHaveStyle=0, IsWatermark=0, IsThumbnail=1 where id=" + off);
+                    Site.Sql("update xn_Collect set IsWatermark=1, IsThumbnail=0 where id=" + on);
+                    Begin("ItemID=" + off);
+                    Begin("ItemID=" + on);
+                    Func<string, string> saved = title => Site.Sql("select AllPicUrl from xn_Article where Title='" + title + "'");
+                    Assert.Equal(Png(), File.ReadAllBytes(Site.Root + saved("图文3")));
+                    Assert.NotEqual(Png(), File.ReadAllBytes(Site.Root + saved("图文4")));
+                    Assert.StartsWith("<p>正文</p>", Site.Sql("select Content from xn_Article where Title='图文3'"));
+                    Assert.StartsWith("<p style=\"color:red\">", Site.Sql("select Content from xn_Article where Title='图文4'"));
+                }
+                finally { type.SetValue(null, before); }
+            });
+        }
+
+        [Fact]
+        public void EditPreviewFollowsContentPagesAndStripsStyles()
+        {
+            Site.Run(() =>
+            {
+                // c1 links c2 and c3; c3 links one page more. The markers hold line breaks, as typed in the boxes.
+                Func<int, string> pager = n => "<p class=\"pg\">\n<a href=\"c2.html\">2</a><a href=\"c3.html\">3</a>" + (n > 2 ? "<a href=\"c4.html\">4</a>" : "") + "</p>";
+                string root = Serve(name => name == "l5.html" ? "<ul><li><a href=\"c1.html\">x</a></li></ul>"
+                    : name.StartsWith("c") ? "<h1>分页</h1><div class=\"c\">\n<p style=\"color:red\">正文" + name[1] + "</p></div>" + pager(name[1] - '0') : null);
+                string id = Job(root + "l5.html", "");
+                Site.Sql("update xn_Collect set IsHaveStyle=0, PagePaingType=1, ContentLeft='<div class=\"c\">'||char(13,10), PagePaingLeft='<p class=\"pg\">'||char(13,10), PagePaingRight='</p>', " +
+                    "PagePaingUrlLeft='href=\"', PagePaingUrlRight='\"' where id=" + id);
+                var page = Site.NewPage<WebUI.xn.collect.collect_edit>("xn/collect/collect_edit.aspx", "ItemID=" + id);
+                foreach (string step in new[] { "Page_Load", "but_NextListTest_Click", "but_NextArticleTest_Click", "but_NextContentGL_Click", "but_NextGLHTMLTest_Click" })
+                    Site.Click(page, step);
+                Assert.Equal("<p>正文1</p><p>正文2</p><p>正文3</p><p>正文4</p>", Site.Field<System.Web.UI.WebControls.TextBox>(page, "txt_ContentGLHTML").Text);
             });
         }
 

@@ -158,14 +158,24 @@ namespace rallarix.fun
 
         public static string RemoveClassTag(string html)
         {
-            // Removes class="..." attributes, leaving the tags.
-            return Regex.Replace(html, @"\sclass\s*=\s*(""[^""]*""|'[^']*'|[^\s""'>]+)", "", RegexOptions.IgnoreCase);
+            return RemoveAttribute(html, "class");
+        }
+
+        public static string RemoveStyleTag(string html)
+        {
+            return RemoveAttribute(html, "style");
         }
 
         static string RemoveTag(string html, string tag)
         {
             // Start and end tags go, the text between them stays.
             return Regex.Replace(html, "</?" + tag + @"\b[^>]*>", "", RegexOptions.IgnoreCase);
+        }
+
+        static string RemoveAttribute(string html, string name)
+        {
+            // Removes name="..." attributes, leaving the tags.
+            return Regex.Replace(html, @"\s" + name + @"\s*=\s*(""[^""]*""|'[^']*'|[^\s""'>]+)", "", RegexOptions.IgnoreCase);
         }
 
         static string RemoveElement(string html, string tag)

@@ -411,9 +411,8 @@ namespace CMS.Business
                 /// <param name="ItemID">项目ID</param>
                 public bool GetCollectItem(string ItemID)
                 {
-                    // The guard tests the stored id, not the ItemID argument. An instance built
-                    // with id "0" never loads, whatever ID is passed.
-                    if (id == "0" || !ReadCollectItem(ItemID))
+                    // Id "0" marks no job, so nothing is read for it.
+                    if (ItemID == "0" || !ReadCollectItem(ItemID))
                     {
                         return false;
                     }
@@ -753,10 +752,9 @@ namespace CMS.Business
                             // resized path and sets ImgNews through the ref argument.
                             PicUrl = arrImgUrl[0];
                             PicUrl = ImageSet.GetResizeImg(PicUrl, Img.ThumbnailWidth, Img.ThumbnailHeight, ref ImgNews, Img.ThumbnailMode);
-                            // Watermarking of every image is gated by the IsThumbnail flag, not
-                            // IsWatermark. Type 1 stamps a picture, type 2 stamps text, and any
-                            // other value adds nothing.
-                            if (IsThumbnail != "0")
+                            // Watermarking of every image is gated by the IsWatermark flag. Type 1
+                            // stamps a picture, type 2 stamps text, and any other value adds nothing.
+                            if (IsWatermark != "0")
                             {
                                 for (int i = 0; i < arrImgUrl.Length; i++)
                                 {
@@ -839,7 +837,7 @@ namespace CMS.Business
                         }
                         if (IsHaveStyle == "0")
                         {
-                            HtmlCode = XhtmlSet.RemoveClassTag(HtmlCode);
+                            HtmlCode = XhtmlSet.RemoveStyleTag(HtmlCode);
                         }
                         if (IsHaveSpan == "0")
                         {

@@ -91,7 +91,7 @@ namespace CMS.Business.xn.collect
             // An id of "0" marks a job not yet stored: no query is run and the fields get the
             // defaults for a new job. A real id that matches no row also falls back to the
             // defaults and returns false, so callers can always render the fields afterwards.
-            if (this.id == "0" || !ReadCollectItem(ItemID))
+            if (ItemID == "0" || !ReadCollectItem(ItemID))
             {
                 this.ClearCollectItem();
                 return false;

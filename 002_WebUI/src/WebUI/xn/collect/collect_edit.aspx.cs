@@ -1115,15 +1115,15 @@ namespace WebUI.xn.collect
 
                         strTemp = XhtmlSet.ReplaceEnter(strTemp);
                         strPageBetween += TextSet.GetMidStr(strTemp
-                                                     , CjItem.PagePaingLeft
-                                                     , CjItem.PagePaingRight);
+                                                     , XhtmlSet.ReplaceEnter(CjItem.PagePaingLeft)
+                                                     , XhtmlSet.ReplaceEnter(CjItem.PagePaingRight));
                         // Links are extracted from the whole accumulated pager text, so the new
                         // list is a superset built from every page fetched so far. PageUrl, not
                         // the fetched page's URL, is passed for every extraction.
                         List<string> tempmylist = TextSet.GetAllMidUrlStr(
                                                     strPageBetween
-                                                    , CjItem.PagePaingUrlLeft
-                                                    , CjItem.PagePaingUrlRight
+                                                    , XhtmlSet.ReplaceEnter(CjItem.PagePaingUrlLeft)
+                                                    , XhtmlSet.ReplaceEnter(CjItem.PagePaingUrlRight)
                                                     , PageUrl
                                                     );
                         if (tempmylist.Count <= mylist.Count)
@@ -1141,8 +1141,8 @@ namespace WebUI.xn.collect
                         strTemp = Remote.GetHtmlCode(mylist[i].ToString(), CjItem.Charset);
                         strTemp = XhtmlSet.ReplaceEnter(strTemp);
                         string temp = TextSet.GetMidStr(strTemp
-                                                     , CjItem.ContentLeft
-                                                     , CjItem.ContentRight);
+                                                     , XhtmlSet.ReplaceEnter(CjItem.ContentLeft)
+                                                     , XhtmlSet.ReplaceEnter(CjItem.ContentRight));
                         if (!string.IsNullOrEmpty(temp))
                         {
                             strContent += temp;
@@ -1291,7 +1291,7 @@ namespace WebUI.xn.collect
                 }
                 if (CjItem.IsHaveStyle == "0")
                 {
-                    HtmlCode = XhtmlSet.RemoveClassTag(HtmlCode);
+                    HtmlCode = XhtmlSet.RemoveStyleTag(HtmlCode);
                 }
                 if (CjItem.IsHaveSpan == "0")
                 {

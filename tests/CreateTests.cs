@@ -135,6 +135,20 @@ namespace Tests
             });
         }
 
+        [Fact]
+        public void SortOfACategoryWithChildrenLinksEachChildFolder()
+        {
+            Site.Run(() =>
+            {
+                Seed();
+                string parent = Insert("xn_Sort", "(Caption, ParentID, Depth, Folder, ChildCount) values ('父', 0, 1, '~/ctp', 1)");
+                string child = Insert("xn_Sort", "(Caption, ParentID, Depth, Folder) values ('子', " + parent + ", 2, '~/ctp/c')");
+                Insert("xn_Article", "(HtmlUrl, Title, SortID, Hide, AddTime, UpdateTime) values ('~/ctp/c/a.html', '子文', " + child + ", 0, '2000-01-01', '2000-01-02')");
+                Assert.Equal(0, Do(new sort(), parent, "{*$SortWithPage(10,,id desc,0,0,0,[,],,,,{#Title#}:{#Caption#}@{#Folder#})$*}"));
+                Assert.Equal("[子文:子@" + Web.WebIndexUrl + "/ctp/c]", Written("ctp/index.html"));
+            });
+        }
+
         /// <summary>readdo.aspx's answer to one batch request (what its Page_Load writes).</summary>
         static string Readdo(string query)
         {

@@ -18,7 +18,7 @@ namespace CMS.Business.comm
 		}
         public static void Alert(string message, Page page)
         {
-            message = HttpUtility.HtmlEncode(message);
+            message = HttpUtility.JavaScriptStringEncode(message);
             string strs = "<script type=\"text/javascript\">alert(\"" + message + "\");</script>";
             if (!page.ClientScript.IsStartupScriptRegistered(page.GetType(), "alert"))
             {
@@ -27,7 +27,7 @@ namespace CMS.Business.comm
         }
         public static void Confirm(string message, Page page)
         {
-            message = HttpUtility.HtmlEncode(message);
+            message = HttpUtility.JavaScriptStringEncode(message);
             string strs = "<script type=\"text/javascript\">confirm(\"" + message + "\");</script>";
             if (!page.ClientScript.IsStartupScriptRegistered(page.GetType(), "onfirm"))
             {

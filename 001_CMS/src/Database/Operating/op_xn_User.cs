@@ -179,20 +179,26 @@ namespace CMS.Database.Operating
                 }
                 SqlConnection conn = new SqlConnection(DB.ConnectionString);
                 cmd.Connection = conn;
-                conn.Open();
-                cmd.CommandText = "insert into [xn_User] (" + str1 + ") values (" + str2 + ")";
-                cmd.ExecuteNonQuery();
-                cmd.CommandText = "select top 1 ID from [xn_User] where UserName=@UserName";
-                SqlDataReader dr = cmd.ExecuteReader();
-                if (dr.Read())
+                try
                 {
-                    UserID = dr["ID"].ToString();
+                    conn.Open();
+                    cmd.CommandText = "insert into [xn_User] (" + str1 + ") values (" + str2 + ")";
+                    cmd.ExecuteNonQuery();
+                    cmd.CommandText = "select top 1 ID from [xn_User] where UserName=@UserName";
+                    SqlDataReader dr = cmd.ExecuteReader();
+                    if (dr.Read())
+                    {
+                        UserID = dr["ID"].ToString();
+                    }
+                    dr.Close();
+                    dr.Dispose();
                 }
-                dr.Close();
-                dr.Dispose();
-                cmd.Dispose();
-                conn.Close();
-                conn.Dispose();
+                finally
+                {
+                    cmd.Dispose();
+                    conn.Close();
+                    conn.Dispose();
+                }
             }
             return UserID;
         }
@@ -252,12 +258,19 @@ namespace CMS.Database.Operating
                 cmd.Parameters.AddWithValue("@ID", user.ID);
                 SqlConnection conn = new SqlConnection(DB.ConnectionString);
                 cmd.Connection = conn;
-                conn.Open();
-                cmd.CommandText = "update [xn_User] set " + str + " where ID=@ID";
-                int i = cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                conn.Close();
-                conn.Dispose();
+                int i;
+                try
+                {
+                    conn.Open();
+                    cmd.CommandText = "update [xn_User] set " + str + " where ID=@ID";
+                    i = cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Dispose();
+                    conn.Close();
+                    conn.Dispose();
+                }
                 if (i > 0)
                 {
                     UserID = user.ID;
@@ -274,11 +287,17 @@ namespace CMS.Database.Operating
             SqlConnection conn = new SqlConnection(DB.ConnectionString);
             SqlCommand cmd = new SqlCommand(sql, conn);
             cmd.Parameters.AddWithValue("@ID", ID);
-            conn.Open();
-            i = cmd.ExecuteNonQuery();
-            cmd.Dispose();
-            conn.Close();
-            conn.Dispose();
+            try
+            {
+                conn.Open();
+                i = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cmd.Dispose();
+                conn.Close();
+                conn.Dispose();
+            }
             if (i > 0)
             {
                 UserID = ID;

@@ -409,7 +409,7 @@ namespace CMS.Business.xn.create
                         if (havcon1)
                         {
                             SortCaption = SqlReader["Caption"].ToString();
-                            Folder = SqlReader["Folder"].ToString();
+                            Folder = page.ResolveUrl(SqlReader["Folder"].ToString());
                         }
 
                         if (havcon2)

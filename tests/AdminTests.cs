@@ -125,7 +125,8 @@ namespace Tests
                 Site.Sql("insert into xn_Sort (id, Caption, ParentID, ChildCount, Depth) values (81, 'a', 0, 1, 0), (82, 'b', 81, 0, 1)");
                 string trimmed = Article("好图后坏图", 82, "", big, big + "," + bad + "," + big);
                 string tinyFirst = Article("小图在前", 81, "", tiny, tiny + "," + big);
-                string remote = Article("远程图", 82, "", "http://127.0.0.1:1/r.png", "http://127.0.0.1:1/r.png");
+                string remote = Article("远程图", 82, "", big, "http://127.0.0.1:1/r.png," + big);
+                string allBad = Article("全是坏图", 82, "", bad, bad + "," + tiny);
                 string noFlag = Article("无标记", 82, "", big, big, 0);
                 var page = Site.NewPage<del_Picutre_NoPic>("xn/admin/del_Picutre_NoPic.aspx");
                 Site.Field<TextBox>(page, "txt_DelBadSize").Text = new FileInfo(Site.Root + bad).Length.ToString();
@@ -133,9 +134,11 @@ namespace Tests
                 Site.Field<ListBox>(page, "lb_SortID").Items.FindByValue("81").Selected = true;
                 Site.Field<CheckBox>(page, "chk_WithSon").Checked = true;
                 Site.Click(page, "but_Begin_Click");
-                Assert.Equal(big, Col("AllPicUrl", trimmed));
-                Assert.Equal("", Col("id", tinyFirst) + Col("id", remote) + Col("id", noFlag));
-                Assert.Equal("成功删除2条记录", Site.Field<Label>(page, "lab_OK").Text);
+                // Bad and remote pictures leave the list wherever they stand; an article with no good one goes.
+                Assert.Equal(big + "," + big, Col("AllPicUrl", trimmed));
+                Assert.Equal(big + "|" + big, Col("AllPicUrl", tinyFirst) + "|" + Col("AllPicUrl", remote));
+                Assert.Equal("", Col("id", allBad) + Col("id", noFlag));
+                Assert.Equal("成功删除1条记录", Site.Field<Label>(page, "lab_OK").Text);
             });
         }
 

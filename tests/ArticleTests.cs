@@ -84,6 +84,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadPageShowsTheArticleWithItsPictureAddressKeptInTheAttribute()
+        {
+            Site.Run(() =>
+            {
+                Assert.True(new Editor("SortID=" + Leaf("~/t_read")).Save("读一篇", "<p>正文</p>"));
+                string id = Site.Sql("select id from xn_Article where Title='读一篇'");
+                Site.Sql("update xn_Article set PicUrl='/xn_pic/a\"b.png' where id=" + id);
+                var page = Site.NewPage<article_read>("xn/article/article_read.aspx", "id=" + id);
+                page.AppRelativeVirtualPath = "~/xn/article/article_read.aspx";
+                Site.Click(page, "Page_Load");
+                Assert.Contains("\">读一篇</a>", Site.Field<Label>(page, "lab_PageTitle").Text);
+                Assert.Equal("<img src=\"/xn_pic/a&quot;b.png\" alt=\"\" />", Site.Field<Literal>(page, "lit_PicUrl").Text);
+            });
+        }
+
+        [Fact]
         public void BadFormsAreRefusedAndNotStored()
         {
             Site.Run(() =>

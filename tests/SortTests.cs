@@ -68,6 +68,12 @@ namespace Tests
                 Assert.Equal("1", Sort("树甲", "ChildCount"));
                 Assert.Equal("2|~/sb", Sort("树丙", "Depth || '|' || Folder"));
 
+                // A name with a quote stays whole in the list's delete prompt.
+                SaveSort("id=" + root, "树'丁", "tree_d", root);
+                var list = Page<xn_sort_list>("sort_list.aspx", "id=" + root);
+                Call(list, "init");
+                Assert.Contains("删除栏目[树\\u0027丁]么", Field<Literal>(list, "Lit_SortList").Text);
+
                 // Edit: move 树丙 under 树乙.
                 string c = Sort("树丙", "id");
                 SaveSort("id=" + c + "&edit=1", "树丙", "tree_c", b);

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.Compilation;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using CMS.Business.xn.user;
 using CMS.Config;
 using rallarix.fun;
@@ -12,11 +13,13 @@ namespace Tests
     public class UserTests
     {
         /// <summary>A request for a page by a logged-in user (cookie and session agree, as after login).</summary>
-        static HttpContext As(string user, string page, string query = "")
+        static HttpContext As(string user, string page, string query = "", HttpContext sameSession = null)
         {
             var context = Site.Request(page, query);
             string id = Site.Sql("select ID from xn_User where UserName='" + user + "'");
             context.Request.Cookies.Add(new HttpCookie(Web.GetUserIDSessionKey(), id));
+            if (sameSession != null)
+                foreach (string key in sameSession.Session.Keys) context.Session[key] = sameSession.Session[key];
             context.Session[Web.GetUserIDSessionKey()] = id;
             return context;
         }
@@ -37,11 +40,20 @@ namespace Tests
         }
 
         /// <summary>Runs a page of the site as the server does, markup and all.</summary>
-        static void Show(HttpContext context, string page)
+        static Page Show(HttpContext context, string page)
         {
-            var handler = (IHttpHandler)BuildManager.CreateInstanceFromVirtualPath("~/" + page, typeof(Page));
+            var handler = (Page)BuildManager.CreateInstanceFromVirtualPath("~/" + page, typeof(Page));
             try { handler.ProcessRequest(context); }
             catch (System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            return handler;
+        }
+
+        /// <summary>Opens user_list as the user, then follows its delete link (the list's own URL and the ids) in that session.</summary>
+        static void Delete(string user, string ids)
+        {
+            var list = As(user, "xn/user/user_list.aspx");
+            string url = ((TextBox)Show(list, "xn/user/user_list.aspx").FindControl("txt_ThisUrl")).Text;
+            Show(As(user, "xn/user/user_list.aspx", url.Substring(url.IndexOf('?') + 1) + "&DelUserIDS=" + ids, list), "xn/user/user_list.aspx");
         }
 
         [Fact]
@@ -91,14 +103,17 @@ namespace Tests
                 string two = Site.Sql("select ID from xn_User where UserName='u_del2'");
                 string admin = Site.Sql("select ID from xn_User where UserName='admin'");
 
-                Show(As("u_adder", "xn/user/user_list.aspx", "DelUserIDS=" + one), "xn/user/user_list.aspx");
+                Delete("u_adder", one);
+                Assert.Equal("1", Site.Sql("select count(*) from xn_User where ID=" + one));
+                // A link that the admin's list did not give deletes nothing.
+                Show(As("admin", "xn/user/user_list.aspx", "DelUserIDS=" + one), "xn/user/user_list.aspx");
                 Assert.Equal("1", Site.Sql("select count(*) from xn_User where ID=" + one));
 
                 var context = As("u_del1", "xn/user/user_list.aspx");
                 Show(context, "xn/user/user_list.aspx");
                 Assert.EndsWith("login.aspx", context.Response.RedirectLocation);
 
-                Show(As("admin", "xn/user/user_list.aspx", "DelUserIDS=" + admin + "," + one + "," + two), "xn/user/user_list.aspx");
+                Delete("admin", admin + "," + one + "," + two);
                 Assert.Equal("1", Site.Sql("select count(*) from xn_User where ID in (" + admin + "," + one + "," + two + ")"));
                 Assert.Equal("1", Site.Sql("select count(*) from xn_User where ID=" + admin));
             });

@@ -65,7 +65,7 @@ public partial class xn_find : System.Web.UI.Page
         sql = "select count(*) as ArticleCount from [xn_Article] where Hide=0 and Title like @FindKey";
         if (FindKey != "")
         {
-            myCommand.Parameters.AddWithValue("@FindKey", "%" + System.Web.HttpUtility.HtmlEncode(FindKey) + "%");
+            myCommand.Parameters.AddWithValue("@FindKey", "%" + FindKey + "%");
         }
         else
         {
@@ -193,7 +193,7 @@ public partial class xn_find : System.Web.UI.Page
 
         PageSet PageSets = new PageSet();
 
-        Templet = Templet.Replace("{$Pagination$}", PageSets.GetPagination(OneCount, ArticleCount, Convert.ToInt32(NowPage), "条", "find.aspx?k=" + System.Web.HttpUtility.UrlEncode(System.Web.HttpUtility.HtmlEncode(FindKey)) + "&amp;p=", MaxOtherPageCount));
+        Templet = Templet.Replace("{$Pagination$}", PageSets.GetPagination(OneCount, ArticleCount, Convert.ToInt32(NowPage), "条", "find.aspx?k=" + System.Web.HttpUtility.UrlEncode(System.Web.HttpUtility.HtmlDecode(FindKey)) + "&amp;p=", MaxOtherPageCount));
         Templet = Templet.Replace(XNLable, strreturn);//替换字符串
         DR.Close();
         DR.Dispose();

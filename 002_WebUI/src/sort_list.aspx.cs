@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -202,6 +203,17 @@ public class xn_sort_list : System.Web.UI.Page
 				"values ('根栏目', -1, 1, 0, 0)";
 				comm.CommandText = sql;
 				comm.ExecuteNonQuery();
+
+				//the new root is the category shown
+				comm.CommandText = "select id from [xn_Sort] where ParentID=-1";
+				dr = comm.ExecuteReader();
+				if (dr.Read())
+				{
+					SortID = dr["id"].ToString();
+				}
+				dr.Close();
+				Caption = "根栏目";
+				ParentID = "-1";
 			}
 		}
 		dr.Dispose();
@@ -264,7 +276,7 @@ public class xn_sort_list : System.Web.UI.Page
 				Data_SortList+="<td><a href=\"" + this.ResolveUrl(folder) + "\" target=\"_blank\">" + folder + "</a></td>";
 
 				Data_SortList+="<td><a href=\"sort_edit.aspx?id=" + themeid + "&amp;edit=1\" class=\"an\">修改</a> "
-					+"<a onclick=\"if(window.confirm('你确定要删除栏目[" + caption + "]么？这将删除此栏目所有的文章，这之前最好先转移此栏目下的文章到另外的栏目!')){window.location.href='sort_list.aspx?id=" + SortID + "&del=" + themeid + "'};\" class=\"an\">删除</a></td>";
+					+"<a onclick=\"if(window.confirm('你确定要删除栏目[" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(caption))) + "]么？这将删除此栏目所有的文章，这之前最好先转移此栏目下的文章到另外的栏目!')){window.location.href='sort_list.aspx?id=" + SortID + "&del=" + themeid + "'};\" class=\"an\">删除</a></td>";
 
 				Data_SortList+="<td>" + updatetime + "</td>";
 

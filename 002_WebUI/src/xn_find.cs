@@ -23,7 +23,7 @@ public partial class xn_find : System.Web.UI.Page
         }
         else
         {
-            FindKey = HttpUtility.HtmlEncode(HttpUtility.UrlDecode(FindKey));
+            FindKey = HttpUtility.HtmlEncode(FindKey);
         }
 
         if (!TextSet.IsInteger(NowPage))

@@ -81,7 +81,7 @@ public class xn_guestbook_hf : System.Web.UI.Page
             if (com_HaveHF == "1")
             {
                 com_HFContent = HttpUtility.HtmlDecode(com_HFContent);
-                com_HFContent = com_HFContent.Replace("<br />", "\t\n");
+                com_HFContent = com_HFContent.Replace("<br />", "\r\n");
                 txt_Content.Text = com_HFContent;
             }
         }

@@ -29,7 +29,7 @@ namespace WebUI.xn.admin
         private int init()
         {
             ConnectionString = CMS.Config.DB.ConnectionString;
-            BadPicSize = Convert.ToInt64(txt_DelBadSize.Text.Trim());
+            long.TryParse(txt_DelBadSize.Text.Trim(), out BadPicSize);
 
 
             if (!this.Page.IsPostBack)
@@ -188,7 +188,7 @@ namespace WebUI.xn.admin
             {
                 if (Img.IndexOf("http:", StringComparison.OrdinalIgnoreCase) != -1)
                 {
-                    break;
+                    continue;
                 }
 
                 try
@@ -204,7 +204,7 @@ namespace WebUI.xn.admin
                         }
                         else
                         {
-                            break;
+                            continue;
                         }
                     }
                 }

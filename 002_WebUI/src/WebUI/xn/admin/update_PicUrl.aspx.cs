@@ -52,7 +52,7 @@ namespace WebUI.xn.admin
 				+ " order by id desc";
 			comm = new SqlCommand(sql, conn);
 			comm.Parameters.AddWithValue("@MaxID", ID);
-			comm.Parameters.AddWithValue("@MinID", ID - 50);
+			comm.Parameters.AddWithValue("@MinID", ID - 49);
 			dr = comm.ExecuteReader();
 			while (dr.Read())
 			{

@@ -542,6 +542,11 @@ namespace WebUI.xn.article
 			string url = FileUpload.GetUploadFileURLAutoFileName( ref this.ful_File,
 				"gif|png|jpg|jpeg|bmp|rar|zip|doc|xls|ppt|mdb|pdf",
 				BeyondPicPath);
+			if(url=="")	//没有选择文件
+			{
+				Info.Alert("请先选择本地文件!", this.Page);
+				return;
+			}
 			this.FCKeditor_Content.Value = this.FCKeditor_Content.Value + 
 				"<a href=\"" + url + "\" target=\"_blank\">" +
 				FileSet.GetFileName(url)+"."+FileSet.GetFileExt(url)+"</a>";

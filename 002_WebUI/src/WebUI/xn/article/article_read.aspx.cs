@@ -111,7 +111,7 @@ namespace WebUI.xn.article
                 lit_UpdateTime.Text = UpdateTime;
                 if (PicUrl != "")
                 {
-                    lit_PicUrl.Text = "<img src=\"" + ResolveUrl(PicUrl) + "\" alt=\"\" />";
+                    lit_PicUrl.Text = "<img src=\"" + HttpUtility.HtmlAttributeEncode(ResolveUrl(PicUrl)) + "\" alt=\"\" />";
                 }
                 else
                 {

@@ -84,8 +84,12 @@ namespace WebUI.xn.user
 
             NowPage = QueryStringSet.GetInt("NowPage");
             DelUserIDS = QueryStringSet.GetString("DelUserIDS");
-            ThisUrl = "user_list.aspx?NowPage=" + NowPage + "&FindUserName=" + FindUserName;
-            if (DelUserIDS != "")
+            if (Session["DelUserKey"] == null)
+            {
+                Session["DelUserKey"] = Guid.NewGuid().ToString("N");//删除链接的校验码，只有本页给出的链接才能删除
+            }
+            ThisUrl = "user_list.aspx?NowPage=" + NowPage + "&FindUserName=" + FindUserName + "&DelKey=" + Session["DelUserKey"];
+            if (DelUserIDS != "" && QueryStringSet.GetString("DelKey") == Session["DelUserKey"].ToString())
             {
                 this.DelUserS();//删除用户
             }

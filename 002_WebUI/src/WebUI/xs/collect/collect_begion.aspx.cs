@@ -151,10 +151,11 @@ namespace WebUI.xs.collect
                 Response.Write("正在采集章节" + HttpUtility.HtmlEncode(ChapterUrl) + "<br />");
 
                 Novel.Database.Structure.st_xs_Chapter st_xs_ChapterNew = new Novel.Database.Structure.st_xs_Chapter();
-                ErrorString = Novel.Business.xs.collect.CollectSet.GetChapter(ref st_xs_ChapterNew, ChapterUrl, ref st_xs_Collect);
-                if (ErrorString != "")
+                string ChapterError = Novel.Business.xs.collect.CollectSet.GetChapter(ref st_xs_ChapterNew, ChapterUrl, ref st_xs_Collect);
+                if (ChapterError != "")
                 {
-                    Response.Write(ErrorString);
+                    Response.Write(ChapterError);
+                    ErrorString += ChapterError;
                 }
                 else
                 {

@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1000))}
-WEB=$PWD/002_WebUI/src/WebUI
+WEB=$PWD/WebUI/src/WebUI
 TMP=$(mktemp -d)
 chmod 755 "$TMP"  # the nginx workers (not root) write request bodies and replies under it
 

@@ -53,7 +53,7 @@ namespace Tests
 
         static string Make()
         {
-            string src = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../002_WebUI/src/WebUI"));
+            string src = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../WebUI/src/WebUI"));
             string root = Path.Combine(Path.GetTempPath(), "xncms-test-" + Guid.NewGuid().ToString("N")) + "/";
             Copy(src, root);
             Directory.CreateDirectory(root + "bin");

@@ -142,7 +142,7 @@ INSERT INTO [xn_User] ([UserName], [Password], [AddIP], [LoginTimes], [Power]) V
   'System_Admin,User_Add,User_Edit,User_Del,UserSelf_Edit,Sort_Add,Sort_Edit,Sort_Del,Sort_Unite,One_Admin,Article_Add,Article_Edit,Article_Del,ArticleSelf_Edit,ArticleSelf_Del,GuestBook_Admin,Comment_Admin,Link_Admin,Collect_Admin,Create_Admin,Watermark_Admin');
 -- The root category (ParentID -1) is not seeded: sort_list.aspx inserts it when it is missing.
 
--- Novel module (Novel.* in 001_CMS/src/Novel): categories, novels, chapters. Novel.Config.ConnectionString
+-- Novel module (Novel.* in CMS/src/Novel): categories, novels, chapters. Novel.Config.ConnectionString
 -- (xs_ConnectionString) defaults to this database.
 CREATE TABLE [xs_Sort] (
   [id]         INTEGER PRIMARY KEY AUTOINCREMENT,

@@ -331,9 +331,7 @@ namespace CMS.Config
         {
             // The watermark image lives at a fixed place under the template root, for example
             // ~/xn_m/talnevia/watermark/watermark.gif when nothing is configured.
-            string WatermarkPathXD = GetTempletPath() + "/watermark/watermark.gif";
-
-            return WatermarkPathXD;
+            return GetTempletPath() + "/watermark/watermark.gif";
         }
         /// <summary>
         /// 获取水印——水印位置

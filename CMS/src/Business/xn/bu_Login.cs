@@ -22,31 +22,31 @@ namespace CMS.Business.xn
 
         public string CheckUserLogin(string UserName, string Password, string CheckCode)
         {
-            string list = "0";
+            string result = "0";
 
             if (System.Web.HttpContext.Current.Session[Img.CheckCodeSessionKey] == null)
             {
-                list = "验证码失效！";
-                return list;
+                result = "验证码失效！";
+                return result;
             }
             if (System.Web.HttpContext.Current.Session[Img.CheckCodeSessionKey].ToString() != CheckCode)
             {
-                list = "验证码不正确！";
-                return list;
+                result = "验证码不正确！";
+                return result;
             }
             System.Web.HttpContext.Current.Session.Remove(Img.CheckCodeSessionKey);
 
             string UserID = op_xn_User.GetIDByUserName(UserName);
             if (UserID == "0")
             {
-                list = "用户名或密码不正确！";
-                return list;
+                result = "用户名或密码不正确！";
+                return result;
             }
             st_xn_User user = op_xn_User.GetData(UserID);
             if (MD5.GetMD5(Password) != user.Password)
             {
-                list = "用户名或密码不正确！";
-                return list;
+                result = "用户名或密码不正确！";
+                return result;
             }
 
             user.LastLoginIP = Remote.GetClientIP();
@@ -62,7 +62,7 @@ namespace CMS.Business.xn
             op_xn_User.Update(user);
             System.Web.HttpContext.Current.Session[Web.GetUserIDSessionKey()] = UserID;
             CookiesSet.SetByKey(Web.GetUserIDSessionKey(), UserID);
-            return list;
+            return result;
         }
     }
 }

@@ -343,23 +343,23 @@ from [xn_Article], [xn_Sort] where xn_Article.id=@ArticleID" +
                     {
                         iPageCount++;
                     }
-                    string Strgggg = "";
-                    string Templetgggg;
+                    string PicPageHtml = "";
+                    string PageTemplet;
                     int iCurrPage;
                     for (int i = 0; i < arrArticleAllPicUrl.Length; i += iNumPerPage)
                     {
-                        Strgggg = "";
-                        Templetgggg = TempletBak;
+                        PicPageHtml = "";
+                        PageTemplet = TempletBak;
                         // Page numbers start at 1: i = 0, 4, 8 gives pages 1, 2, 3. Only pages
                         // after the first add the page-number text to the title.
                         iCurrPage = i / iNumPerPage + 1;
                         if (iCurrPage > 1)
                         {
-                            Templetgggg = Templetgggg.Replace("{$PageTitle$}", ArticleTitle + html_PageNum.Replace("{N}", iCurrPage.ToString()));
+                            PageTemplet = PageTemplet.Replace("{$PageTitle$}", ArticleTitle + html_PageNum.Replace("{N}", iCurrPage.ToString()));
                         }
                         else
                         {
-                            Templetgggg = Templetgggg.Replace("{$PageTitle$}", ArticleTitle);
+                            PageTemplet = PageTemplet.Replace("{$PageTitle$}", ArticleTitle);
                         }
                         // The last page may hold fewer than 4 pictures, and the bound check skips
                         // the slots past the end. The caption number j+1 counts pictures across
@@ -368,32 +368,32 @@ from [xn_Article], [xn_Sort] where xn_Article.id=@ArticleID" +
                         {
                             if (j < arrArticleAllPicUrl.Length)
                             {
-                                Strgggg = Strgggg + "<p><img src=\"" + Config.Img.ImgIndexUrl + arrArticleAllPicUrl[j] + "\" alt=\"" + ArticleTitle + "\" onmouseover=\"AutoSize(this)\" /><br />";
-                                Strgggg = Strgggg + Config.Img.ImgIndexUrl + arrArticleAllPicUrl[j] + "<br />";
-                                Strgggg = Strgggg + ArticleTitle + Convert.ToString(j + 1) + "</p>";
+                                PicPageHtml = PicPageHtml + "<p><img src=\"" + Config.Img.ImgIndexUrl + arrArticleAllPicUrl[j] + "\" alt=\"" + ArticleTitle + "\" onmouseover=\"AutoSize(this)\" /><br />";
+                                PicPageHtml = PicPageHtml + Config.Img.ImgIndexUrl + arrArticleAllPicUrl[j] + "<br />";
+                                PicPageHtml = PicPageHtml + ArticleTitle + Convert.ToString(j + 1) + "</p>";
                             }
                         }
                         // Pagination is added only when there is more than one page, so a gallery
                         // of up to 4 pictures has no page links.
                         if (iPageCount > 1)
                         {
-                            Strgggg = Strgggg + "<div id=\"pagination\">";
-                            Strgggg = Strgggg + pageset.GetPaginationContent(1, iPageCount, iCurrPage, (WebIndexUrl + ArticleHtmlUrl));
-                            Strgggg = Strgggg + "</div>";
+                            PicPageHtml = PicPageHtml + "<div id=\"pagination\">";
+                            PicPageHtml = PicPageHtml + pageset.GetPaginationContent(1, iPageCount, iCurrPage, (WebIndexUrl + ArticleHtmlUrl));
+                            PicPageHtml = PicPageHtml + "</div>";
                         }
-                        Templetgggg = Templetgggg.Replace(XNLable, Strgggg);
+                        PageTemplet = PageTemplet.Replace(XNLable, PicPageHtml);
                         // Each page goes to its own file path, derived from ArticleHtmlUrl and the
                         // page number.
-                        FileSet.WriteTextFile(PageSet.GetHtmlUrlPage(ArticleHtmlUrl, iCurrPage), Templetgggg, Charset);
+                        FileSet.WriteTextFile(PageSet.GetHtmlUrlPage(ArticleHtmlUrl, iCurrPage), PageTemplet, Charset);
 
                     }               
                     break;
 
                 default:
-                    Templetgggg = TempletBak;
-                    Templetgggg = Templetgggg.Replace("{$PageTitle$}", ArticleTitle + SortCaption);
-                    Templetgggg = Templetgggg.Replace(XNLable, ArticleContent);
-                    FileSet.WriteTextFile(ArticleHtmlUrl, Templetgggg, Charset);
+                    PageTemplet = TempletBak;
+                    PageTemplet = PageTemplet.Replace("{$PageTitle$}", ArticleTitle + SortCaption);
+                    PageTemplet = PageTemplet.Replace(XNLable, ArticleContent);
+                    FileSet.WriteTextFile(ArticleHtmlUrl, PageTemplet, Charset);
                     break;
             }
 

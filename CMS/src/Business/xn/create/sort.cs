@@ -287,36 +287,36 @@ namespace CMS.Business.xn.create
             }
             #endregion
 
-            bool havcon1 = false;
-            #region 设置"havcon1"
+            bool issc = false;
+            #region 设置"issc"
             if (TempXHT.IndexOf("{#Caption#}") > -1)
             {
-                havcon1 = true;
+                issc = true;
             }
             #endregion
 
-            bool havcon2 = false;
-            #region 设置"havcon2"
+            bool isImg = false;
+            #region 设置"isImg"
             if (TempXHT.IndexOf("{#PicUrl#}") > -1)
             {
-                havcon2 = true;
+                isImg = true;
             }
             #endregion
 
-            bool havcon3 = false;
-            #region 设置"havcon3"
+            bool isContent = false;
+            #region 设置"isContent"
             if (TempXHT.IndexOf("{#Content#}") > -1)
             {
-                havcon3 = true;
+                isContent = true;
             }
             #endregion
 
-            bool havcon4 = false;
+            bool isDescription = false;
 
-            #region 设置"havcon4"
+            #region 设置"isDescription"
             if (TempXHT.IndexOf("{#Description#}") > -1)
             {
-                havcon4 = true;
+                isDescription = true;
             }
             #endregion
 
@@ -330,7 +330,7 @@ namespace CMS.Business.xn.create
             string NewsUrl = "";
             string Content = "";
             string PicUrl = "";
-            string Img = "";
+            string ItemHtml = "";
             Int32 xn_ImgNews = 0;
             string PubDate = "";
             string UpdDate = "";
@@ -403,29 +403,29 @@ namespace CMS.Business.xn.create
 
                         Title = SqlReader["Title"].ToString();
                         NewsUrl = page.ResolveUrl(SqlReader["HtmlUrl"].ToString());
-                        PubDate = Convert.ToDateTime(SqlReader["UpdateTime"]).ToString("yyyy-MM-dd");
-                        UpdDate = Convert.ToDateTime(SqlReader["AddTime"]).ToString("yyyy-MM-dd");
+                        UpdDate = Convert.ToDateTime(SqlReader["UpdateTime"]).ToString("yyyy-MM-dd");
+                        PubDate = Convert.ToDateTime(SqlReader["AddTime"]).ToString("yyyy-MM-dd");
 
-                        if (havcon1)
+                        if (issc)
                         {
                             SortCaption = SqlReader["Caption"].ToString();
                             Folder = page.ResolveUrl(SqlReader["Folder"].ToString());
                         }
 
-                        if (havcon2)
+                        if (isImg)
                         {
                             xn_ImgNews = Convert.ToInt32(SqlReader["ImgNews"]);
                             PicUrl = SqlReader["PicUrl"].ToString();
                         }
 
-                        if (havcon3)
+                        if (isContent)
                         {
                             Content = SqlReader["Content"].ToString();
                             //去掉HTML代码
                             Content = rallarix.fun.TextSet.HtmlCode2Text(Content, ContentLength);
                         }
 
-                        if (havcon4)
+                        if (isDescription)
                         {
                             Description = SqlReader["Description"].ToString();
                         }
@@ -440,42 +440,42 @@ namespace CMS.Business.xn.create
                             MyIndex += TempJiShu;
                         }
 
-                        Img = TempXHT;
-                        Img = Img.Replace("{#Title#}", Title);
-                        Img = Img.Replace("{#UpdateTime#}", PubDate);
-                        Img = Img.Replace("{#AddTime#}", UpdDate);
-                        Img = Img.Replace("{#HtmlUrl#}", WebIndexUrl + NewsUrl);
+                        ItemHtml = TempXHT;
+                        ItemHtml = ItemHtml.Replace("{#Title#}", Title);
+                        ItemHtml = ItemHtml.Replace("{#UpdateTime#}", UpdDate);
+                        ItemHtml = ItemHtml.Replace("{#AddTime#}", PubDate);
+                        ItemHtml = ItemHtml.Replace("{#HtmlUrl#}", WebIndexUrl + NewsUrl);
 
-                        if (havcon1)
+                        if (issc)
                         {
-                            Img = Img.Replace("{#Caption#}", SortCaption);
-                            Img = Img.Replace("{#Folder#}", WebIndexUrl + Folder);
+                            ItemHtml = ItemHtml.Replace("{#Caption#}", SortCaption);
+                            ItemHtml = ItemHtml.Replace("{#Folder#}", WebIndexUrl + Folder);
                         }
 
-                        if (havcon2)
+                        if (isImg)
                         {
                             if (xn_ImgNews > 0)
                             {
-                                Img = Img.Replace("{#PicUrl#}", Config.Img.ImgIndexUrl + PicUrl);
+                                ItemHtml = ItemHtml.Replace("{#PicUrl#}", Config.Img.ImgIndexUrl + PicUrl);
                             }
                             else
                             {
-                                Img = Img.Replace("{#PicUrl#}", "");
-                                Img = rallarix.fun.XhtmlSet.RemoveImgTag(Img);
+                                ItemHtml = ItemHtml.Replace("{#PicUrl#}", "");
+                                ItemHtml = rallarix.fun.XhtmlSet.RemoveImgTag(ItemHtml);
                             }
                         }
 
-                        if (havcon3)
+                        if (isContent)
                         {
-                            Img = Img.Replace("{#Content#}", Content);
+                            ItemHtml = ItemHtml.Replace("{#Content#}", Content);
                         }
 
-                        if (havcon4)
+                        if (isDescription)
                         {
-                            Img = Img.Replace("{#Description#}", Description);
+                            ItemHtml = ItemHtml.Replace("{#Description#}", Description);
                         }
 
-                        MyIndex += Img;
+                        MyIndex += ItemHtml;
 
                         MyIndex += TempJiOuJieShu;
                     }
@@ -559,26 +559,26 @@ namespace CMS.Business.xn.create
                         UpdDate = Convert.ToDateTime(SqlReader["UpdateTime"]).ToString("yyyy-MM-dd");
                         PubDate = Convert.ToDateTime(SqlReader["AddTime"]).ToString("yyyy-MM-dd");
 
-                        if (havcon1)
+                        if (issc)
                         {
                             SortCaption = SqlReader["Caption"].ToString();
                             Folder = page.ResolveUrl(SqlReader["Folder"].ToString());
                         }
 
-                        if (havcon2)
+                        if (isImg)
                         {
                             xn_ImgNews = Convert.ToInt32(SqlReader["ImgNews"]);
                             PicUrl = SqlReader["PicUrl"].ToString();
                         }
 
-                        if (havcon3)
+                        if (isContent)
                         {
                             Content = SqlReader["Content"].ToString();
                             //去掉HTML代码
                             Content = rallarix.fun.TextSet.HtmlCode2Text(Content, ContentLength);
                         }
 
-                        if (havcon4)
+                        if (isDescription)
                         {
                             Description = SqlReader["Description"].ToString();
                         }
@@ -593,42 +593,42 @@ namespace CMS.Business.xn.create
                             MyIndex += TempJiShu;
                         }
 
-                        Img = TempXHT;
-                        Img = Img.Replace("{#Title#}", Title);
-                        Img = Img.Replace("{#UpdateTime#}", UpdDate);
-                        Img = Img.Replace("{#AddTime#}", PubDate);
-                        Img = Img.Replace("{#HtmlUrl#}", WebIndexUrl + NewsUrl);
+                        ItemHtml = TempXHT;
+                        ItemHtml = ItemHtml.Replace("{#Title#}", Title);
+                        ItemHtml = ItemHtml.Replace("{#UpdateTime#}", UpdDate);
+                        ItemHtml = ItemHtml.Replace("{#AddTime#}", PubDate);
+                        ItemHtml = ItemHtml.Replace("{#HtmlUrl#}", WebIndexUrl + NewsUrl);
 
-                        if (havcon1)
+                        if (issc)
                         {
-                            Img = Img.Replace("{#Caption#}", SortCaption);
-                            Img = Img.Replace("{#Folder#}", WebIndexUrl + Folder);
+                            ItemHtml = ItemHtml.Replace("{#Caption#}", SortCaption);
+                            ItemHtml = ItemHtml.Replace("{#Folder#}", WebIndexUrl + Folder);
                         }
 
-                        if (havcon2)
+                        if (isImg)
                         {
                             if (xn_ImgNews > 0)
                             {
-                                Img = Img.Replace("{#PicUrl#}", Config.Img.ImgIndexUrl + PicUrl);
+                                ItemHtml = ItemHtml.Replace("{#PicUrl#}", Config.Img.ImgIndexUrl + PicUrl);
                             }
                             else
                             {
-                                Img = Img.Replace("{#PicUrl#}", "");
-                                Img = rallarix.fun.XhtmlSet.RemoveImgTag(Img);
+                                ItemHtml = ItemHtml.Replace("{#PicUrl#}", "");
+                                ItemHtml = rallarix.fun.XhtmlSet.RemoveImgTag(ItemHtml);
                             }
                         }
 
-                        if (havcon3)
+                        if (isContent)
                         {
-                            Img = Img.Replace("{#Content#}", Content);
+                            ItemHtml = ItemHtml.Replace("{#Content#}", Content);
                         }
 
-                        if (havcon4)
+                        if (isDescription)
                         {
-                            Img = Img.Replace("{#Description#}", Description);
+                            ItemHtml = ItemHtml.Replace("{#Description#}", Description);
                         }
 
-                        MyIndex += Img;
+                        MyIndex += ItemHtml;
 
                         MyIndex += TempJiOuJieShu;
                     }
@@ -763,7 +763,6 @@ namespace CMS.Business.xn.create
             SqlDataReader SqlReader = SqlComm.ExecuteReader();
             while (SqlReader.Read())
             {
-                SqlReader["ID"].ToString();
                 FolderC = page.ResolveUrl(SqlReader["Folder"].ToString());
                 Caption = SqlReader["Caption"].ToString();
                 str += "\t<li><a href=\"" + WebIndexUrl + FolderC + "\" target=\"_blank\">" + Caption + "</a></li>\r\n";

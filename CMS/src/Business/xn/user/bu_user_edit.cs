@@ -27,11 +27,9 @@ namespace CMS.Business.xn.user
         /// <returns></returns>
         public string GetID()
         {
-            string functionvars = "0";
-
             Edit_UserID = rallarix.fun.QueryStringSet.GetInt("id");
 
-            return functionvars;
+            return "0";
         }
         /// <summary>
         /// 是否具有权限
@@ -39,27 +37,27 @@ namespace CMS.Business.xn.user
         /// <returns></returns>
         public bool IsHavePower()
         {
-            bool functionvars = false;
+            bool isHavePower = false;
             if (Edit_UserID == null)
             {
                 GetID();
             }
             if (Edit_UserID == "0")
             {
-                functionvars = Power.IsHavePower(st_xn_User, "User_Add");
+                isHavePower = Power.IsHavePower(st_xn_User, "User_Add");
             }
             else
             {
-                functionvars = Power.IsHavePower(st_xn_User, "User_Edit");
-                if (functionvars == false)
+                isHavePower = Power.IsHavePower(st_xn_User, "User_Edit");
+                if (isHavePower == false)
                 {
                     if (st_xn_User.ID == Edit_UserID)
                     {
-                        functionvars = Power.IsHavePower(st_xn_User, "UserSelf_Edit");
+                        isHavePower = Power.IsHavePower(st_xn_User, "UserSelf_Edit");
                     }
                 }
             }
-            return functionvars;
+            return isHavePower;
         }
         /// <summary>
         /// 用户编辑表单
@@ -91,7 +89,7 @@ namespace CMS.Business.xn.user
         /// <returns></returns>
         public string SetForm(ref Label lab_PageTitle, ref Label lab_PasswordInfo, ref Button but_Save, ref TextBox txt_UserName, ref CheckBox chk_User_Add, ref CheckBox chk_User_Edit, ref CheckBox chk_User_Del, ref CheckBox chk_UserSelf_Edit, ref CheckBox chk_Sort_Add, ref CheckBox chk_Sort_Edit, ref CheckBox chk_Sort_Del, ref CheckBox chk_Sort_Unite, ref CheckBox chk_One_Admin, ref CheckBox chk_Article_Add, ref CheckBox chk_Article_Edit, ref CheckBox chk_Article_Del, ref CheckBox chk_ArticleSelf_Edit, ref CheckBox chk_ArticleSelf_Del, ref CheckBox chk_GuestBook_Admin, ref CheckBox chk_Comment_Admin, ref CheckBox chk_Link_Admin, ref CheckBox chk_Collect_Admin, ref CheckBox chk_Create_Admin, ref CheckBox chk_Watermark_Admin)
         {
-            string functionvars = "0";
+            string result = "0";
 
             if (Edit_UserID == null)
             {
@@ -219,7 +217,7 @@ namespace CMS.Business.xn.user
                 st_xn_User st_User = op_xn_User.GetData(Edit_UserID);
                 if (st_User == null)
                 {
-                    functionvars = "不可识别的用户ID";
+                    result = "不可识别的用户ID";
                 }
                 else
                 {
@@ -394,7 +392,7 @@ namespace CMS.Business.xn.user
                     }
                 }
             }
-            return functionvars;
+            return result;
         }
         /// <summary>
         /// 保存内容
@@ -425,7 +423,7 @@ namespace CMS.Business.xn.user
         /// <returns></returns>
         public string Save(string UserName, string Password, string Password2, bool User_Add, bool User_Edit, bool User_Del, bool UserSelf_Edit, bool Sort_Add, bool Sort_Edit, bool Sort_Del, bool Sort_Unite, bool One_Admin, bool Article_Add, bool Article_Edit, bool Article_Del, bool ArticleSelf_Edit, bool ArticleSelf_Del, bool GuestBook_Admin, bool Comment_Admin, bool Link_Admin, bool Collect_Admin, bool Create_Admin, bool Watermark_Admin)
         {
-            string functionvars = "0";
+            string result = "0";
             if (Edit_UserID == null)
             {
                 GetID();
@@ -434,26 +432,26 @@ namespace CMS.Business.xn.user
             #region 验证表单
             if (UserName == "")
             {
-                functionvars = "用户名不可为空";
-                return functionvars;
+                result = "用户名不可为空";
+                return result;
             }
             if (UserName.Length > 50)
             {
-                functionvars = "用户名长度不可超过50";
-                return functionvars;
+                result = "用户名长度不可超过50";
+                return result;
             }
 
             if (Edit_UserID == "0" || Password != "")
             {
                 if (Password == "")
                 {
-                    functionvars = "密码不可为空";
-                    return functionvars;
+                    result = "密码不可为空";
+                    return result;
                 }
                 if (Password != Password2)
                 {
-                    functionvars = "两次输入密码不一致";
-                    return functionvars;
+                    result = "两次输入密码不一致";
+                    return result;
                 }
             }
             #endregion
@@ -580,22 +578,22 @@ namespace CMS.Business.xn.user
             #region 执行添加或者修改用户
             if (Edit_UserID == "0")
             {
-                functionvars = op_xn_User.Insert(st_User);
-                if (functionvars == "0")
+                result = op_xn_User.Insert(st_User);
+                if (result == "0")
                 {
-                    functionvars = "此用户名已经存在";
+                    result = "此用户名已经存在";
                 }
             }
             else
             {
-                functionvars = op_xn_User.Update(st_User);
-                if (functionvars == "0")
+                result = op_xn_User.Update(st_User);
+                if (result == "0")
                 {
-                    functionvars = "修改用户信息失败";
+                    result = "修改用户信息失败";
                 }
             }
             #endregion
-            return functionvars;
+            return result;
         }
 
         /// <summary>

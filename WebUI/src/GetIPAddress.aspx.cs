@@ -18,8 +18,7 @@ public class xn_IP_GetIPAddress : System.Web.UI.Page
         {
             ip = Remote.GetClientIP();
         }
-        string arr1 = ip;
-        string[] iparr = arr1.Split('.');
+        string[] iparr = ip.Split('.');
         if (iparr.Length == 4)
         {
             bool sign = true;

@@ -482,7 +482,6 @@ public class sort_edit : System.Web.UI.Page
         {
             Have = true;
             // 栏目存在，获取它的原始父栏目ID
-            string oldChildCount = dr["ChildCount"].ToString();
             OldParentID = dr["ParentID"].ToString();
         }
         dr.Close();

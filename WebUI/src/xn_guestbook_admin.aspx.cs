@@ -69,7 +69,6 @@ public class xn_guestbook_admin : System.Web.UI.Page
     private string GetCommentList()
     {
         int ListCount = 0;
-        string SqlStr;
         string WhereStr;
         WhereStr = "com_IsDel=0 and com_ArticleID=" + com_ArticleID;
         // 获取留言数目，生成分页数据

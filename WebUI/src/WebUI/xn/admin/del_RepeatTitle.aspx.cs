@@ -107,7 +107,6 @@ namespace WebUI.xn.admin
         //删除文章
         private bool DelArticle()
         {
-            bool dr_bool = true;
             System.Data.SqlClient.SqlConnection my_conn = new System.Data.SqlClient.SqlConnection(CMS.Config.DB.ConnectionString);
             my_conn.Open();
             sql = "delete [xn_Article] where id=@id";
@@ -117,7 +116,7 @@ namespace WebUI.xn.admin
             my_comm.Dispose();
             my_conn.Close();
             my_conn.Dispose();
-            return dr_bool;
+            return true;
         }
 
 

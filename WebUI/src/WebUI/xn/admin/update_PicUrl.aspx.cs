@@ -70,7 +70,7 @@ namespace WebUI.xn.admin
 						PicUrl	= AllPicUrl;
 					}
 					//set PicUrl and ImgNews of the article
-					SetImgNews0();
+					SetImgNews();
 				}
 			}
 			dr.Close();
@@ -107,7 +107,7 @@ namespace WebUI.xn.admin
 		/// Sets PicUrl and ImgNews of the article
 		/// </summary>
 		/// <returns></returns>
-		private bool SetImgNews0()
+		private bool SetImgNews()
 		{
 			bool result = true;
 			//thumbnail

@@ -5,7 +5,6 @@ using rallarix.fun;
 using CMS.Config;
 using CMS.Business.comm;
 using FredCK.FCKeditorV2;
-using rallarix.fun;
 
 namespace WebUI.xn.article
 {
@@ -555,9 +554,9 @@ namespace WebUI.xn.article
         public string GetUserNameByID(string UserID)
         {
             string uName = null;
-            string sModify = "select top 1 UserName from [xn_User] where ID=@ID";
+            string sSelect = "select top 1 UserName from [xn_User] where ID=@ID";
             SqlConnection sConn = new SqlConnection(ConnectionString);
-            SqlCommand sComm = new SqlCommand(sModify, sConn);
+            SqlCommand sComm = new SqlCommand(sSelect, sConn);
             sComm.Parameters.AddWithValue("@ID", UserID);
             sConn.Open();
             SqlDataReader sdr = sComm.ExecuteReader();

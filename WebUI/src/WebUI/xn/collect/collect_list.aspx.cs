@@ -148,9 +148,9 @@ namespace WebUI.xn.collect
         private string GetItemList()
         {
             int i;
-            bool gao = true;
+            bool IsColor = true;
             int ItemCount = 0;
-            String Class0 = "";
+            String ItemList = "";
             SqlDataReader sdr;
             SqlCommand comm = new SqlCommand();
             comm.Connection = conn;
@@ -191,46 +191,46 @@ namespace WebUI.xn.collect
                 String IsOK = sdr["IsOK"].ToString();
                 string UpdateTime = sdr["UpdateTime"].ToString(); 
                 // Rows alternate, and the first row gets the "odd" class.
-                if (gao)
+                if (IsColor)
                 {
-                    Class0 = Class0 + "<tr class=\"odd\">";
+                    ItemList = ItemList + "<tr class=\"odd\">";
                 }
                 else
                 {
-                    Class0 = Class0 + "<tr>";
+                    ItemList = ItemList + "<tr>";
                 }
-                gao = !gao;
-                Class0 = Class0 + "<td><input name=\"chk_ID\" type=\"checkbox\" id=\"chk_ID" + ItemID + "\" value=\"" + ItemID + "\" /></td>";
-                Class0 = Class0 + "<td>" + ItemID + "</td>";
-                Class0 = Class0 + "<td>";
-                Class0 = Class0 + "<a href=\"collect_edit.aspx?ItemID=" + ItemID + "\" title=\"点击修改\">";
-                Class0 = Class0 + ItemName + "</a></td>";
-                Class0 = Class0 + "<td>";
+                IsColor = !IsColor;
+                ItemList = ItemList + "<td><input name=\"chk_ID\" type=\"checkbox\" id=\"chk_ID" + ItemID + "\" value=\"" + ItemID + "\" /></td>";
+                ItemList = ItemList + "<td>" + ItemID + "</td>";
+                ItemList = ItemList + "<td>";
+                ItemList = ItemList + "<a href=\"collect_edit.aspx?ItemID=" + ItemID + "\" title=\"点击修改\">";
+                ItemList = ItemList + ItemName + "</a></td>";
+                ItemList = ItemList + "<td>";
                 // The links carry NowPage so the redirect after a delete or copy returns to the
                 // same page.
-                Class0 = Class0 + "<a onclick=\"if(window.confirm('你确定要删除采集项目["+ItemNameJs+"]么？')){window.location.href='collect_list.aspx?ItemID=" + ItemID + "&NowPage=" + NowPage + "'};\" class=\"an\">删除</a>"
+                ItemList = ItemList + "<a onclick=\"if(window.confirm('你确定要删除采集项目["+ItemNameJs+"]么？')){window.location.href='collect_list.aspx?ItemID=" + ItemID + "&NowPage=" + NowPage + "'};\" class=\"an\">删除</a>"
                     + "<a onclick=\"if(window.confirm('你确定要复制采集项目[" + ItemNameJs + "]么？')){window.location.href='collect_list.aspx?fz=1&ItemID=" + ItemID + "&NowPage=" + NowPage + "'};\" class=\"an\">复制</a>";
-                Class0 = Class0 + "</td>";
-                Class0 = Class0 + "<td>" + SortName + "</td>";
-                Class0 = Class0 + "<td>" + IsOK + "</td>";
-                Class0 = Class0 + "<td>" + UpdateTime + "</td>";
-                Class0 = Class0 + "</tr>";
+                ItemList = ItemList + "</td>";
+                ItemList = ItemList + "<td>" + SortName + "</td>";
+                ItemList = ItemList + "<td>" + IsOK + "</td>";
+                ItemList = ItemList + "<td>" + UpdateTime + "</td>";
+                ItemList = ItemList + "</tr>";
             }
             sdr.Close();
             sdr.Dispose();
             comm.Dispose();
 
             // colspan 7 matches the seven cells written per row.
-            Class0 = Class0 + "<tr><td colspan=\"7\" class=\"pagination\">";
+            ItemList = ItemList + "<tr><td colspan=\"7\" class=\"pagination\">";
 
             PageSet page = new PageSet();
             // Pagination links pass ItemID=0, the no-action sentinel, so paging never deletes or
             // copies.
-            Class0 = Class0 + page.GetPagination(10, ItemCount, Convert.ToInt32(NowPage), "个", "collect_list.aspx?ItemID=0&amp;NowPage=");
+            ItemList = ItemList + page.GetPagination(10, ItemCount, Convert.ToInt32(NowPage), "个", "collect_list.aspx?ItemID=0&amp;NowPage=");
 
-            Class0 = Class0 + "</td></tr>";
+            ItemList = ItemList + "</td></tr>";
 
-            return Class0;
+            return ItemList;
         }
     }
 }

@@ -56,9 +56,9 @@ namespace WebUI.xn.collect
         private string GetItemList()
         {
             int i;
-            bool gao = true;
+            bool IsColor = true;
             int ItemCount = 0;
-            String Class0 = "";
+            String ItemList = "";
             SqlDataReader sdr;
             SqlCommand comm = new SqlCommand();
             comm.Connection = conn;
@@ -95,40 +95,40 @@ namespace WebUI.xn.collect
                 String SortName = HttpUtility.HtmlEncode(sdr["Caption"].ToString());
                 String IsOK = sdr["IsOK"].ToString();
                 string UpdateTime = sdr["UpdateTime"].ToString();
-                if (gao)
+                if (IsColor)
                 {
-                    Class0 = Class0 + "<tr class=\"odd\">";
+                    ItemList = ItemList + "<tr class=\"odd\">";
                 }
                 else
                 {
-                    Class0 = Class0 + "<tr>";
+                    ItemList = ItemList + "<tr>";
                 }
-                gao = !gao;
-                Class0 = Class0 + "<td>" + ItemID + "</td>";
-                Class0 = Class0 + "<td>" + ItemName + "</td>";
-                Class0 = Class0 + "<td>";
+                IsColor = !IsColor;
+                ItemList = ItemList + "<td>" + ItemID + "</td>";
+                ItemList = ItemList + "<td>" + ItemName + "</td>";
+                ItemList = ItemList + "<td>";
                 // Starting a job is a plain navigation to collect_begin.aspx after the confirm
                 // dialog, and nothing runs on this page.
-                Class0 = Class0 + "<a onclick=\"if(window.confirm('开始采集项目[" + ItemNameJs + "]么？')){window.location.href='collect_begin.aspx?ItemID=" + ItemID + "'};\" class=\"an\">采集</a>";
-                Class0 = Class0 + "</td>";
-                Class0 = Class0 + "<td>" + SortName + "</td>";
-                Class0 = Class0 + "<td>" + UpdateTime + "</td>";
-                Class0 = Class0 + "</tr>";
+                ItemList = ItemList + "<a onclick=\"if(window.confirm('开始采集项目[" + ItemNameJs + "]么？')){window.location.href='collect_begin.aspx?ItemID=" + ItemID + "'};\" class=\"an\">采集</a>";
+                ItemList = ItemList + "</td>";
+                ItemList = ItemList + "<td>" + SortName + "</td>";
+                ItemList = ItemList + "<td>" + UpdateTime + "</td>";
+                ItemList = ItemList + "</tr>";
             }
             sdr.Close();
             sdr.Dispose();
             comm.Dispose();
 
             // colspan 5 matches the five cells written per row.
-            Class0 = Class0 + "<tr><td colspan=\"5\" class=\"pagination\">";
+            ItemList = ItemList + "<tr><td colspan=\"5\" class=\"pagination\">";
 
             PageSet page = new PageSet();
             // The ItemID=0 in these links is ignored here, since GetID reads only NowPage.
-            Class0 = Class0 + page.GetPagination(10, ItemCount, Convert.ToInt32(NowPage), "个", "collect_readylist.aspx?ItemID=0&amp;NowPage=");
+            ItemList = ItemList + page.GetPagination(10, ItemCount, Convert.ToInt32(NowPage), "个", "collect_readylist.aspx?ItemID=0&amp;NowPage=");
 
-            Class0 = Class0 + "</td></tr>";
+            ItemList = ItemList + "</td></tr>";
 
-            return Class0;
+            return ItemList;
         }
     }
 }

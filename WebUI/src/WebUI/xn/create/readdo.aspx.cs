@@ -31,8 +31,7 @@ namespace WebUI.xn.create
         private bool IsOrderASC;//是否升序
         protected void Page_Load(object sender, EventArgs e)
         {
-            string strBack = CreateBegin();
-            Response.Write(strBack);
+            Response.Write(CreateBegin());
         }
         /// <summary>
         /// 开始生成静态阅读页面

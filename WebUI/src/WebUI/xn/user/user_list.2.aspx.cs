@@ -20,7 +20,7 @@ namespace WebUI.xn.user
         /// <returns></returns>
         string GetUserList()
         {
-            CMS.Database.Structure.st_xn_User st_xn_User = new CMS.Database.Structure.st_xn_User();//用户结构体
+            CMS.Database.Structure.st_xn_User RowUser = new CMS.Database.Structure.st_xn_User();//用户结构体
             int i;
             bool IsColor = true;
 
@@ -81,12 +81,12 @@ namespace WebUI.xn.user
             {
                 if (dr.Read())
                 {
-                    st_xn_User.ID = dr["ID"].ToString();
-                    st_xn_User.AddTime = dr["AddTime"].ToString();
-                    st_xn_User.LastLoginIP = dr["LastLoginIP"].ToString();
-                    st_xn_User.LastLoginTime = dr["LastLoginTime"].ToString();
-                    st_xn_User.LoginTimes = dr["LoginTimes"].ToString();
-                    st_xn_User.UserName = dr["UserName"].ToString();
+                    RowUser.ID = dr["ID"].ToString();
+                    RowUser.AddTime = dr["AddTime"].ToString();
+                    RowUser.LastLoginIP = dr["LastLoginIP"].ToString();
+                    RowUser.LastLoginTime = dr["LastLoginTime"].ToString();
+                    RowUser.LoginTimes = dr["LoginTimes"].ToString();
+                    RowUser.UserName = dr["UserName"].ToString();
 
                    
                     //显示
@@ -96,17 +96,17 @@ namespace WebUI.xn.user
                     { sb.Append("<tr>"); }
                     IsColor = !IsColor;
 
-                    sb.Append("<td><input name=\"chk_ID\" type=\"checkbox\" id=\"chk_ID" + st_xn_User.ID + "\" value=\"" + st_xn_User.ID + "\" /></td>");//ID
-                    sb.Append("<td>" + st_xn_User.ID + "</td>");//ID
-                    sb.Append("<td>" + HttpUtility.HtmlEncode(st_xn_User.UserName) + "</td>");//用户名
+                    sb.Append("<td><input name=\"chk_ID\" type=\"checkbox\" id=\"chk_ID" + RowUser.ID + "\" value=\"" + RowUser.ID + "\" /></td>");//ID
+                    sb.Append("<td>" + RowUser.ID + "</td>");//ID
+                    sb.Append("<td>" + HttpUtility.HtmlEncode(RowUser.UserName) + "</td>");//用户名
 
 
-                    sb.Append("<td><a href=\"user_edit.aspx?ID=" + st_xn_User.ID + "\" class=\"an\">修改</a><a onclick=\"if(window.confirm('确定要删除用户[" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(st_xn_User.UserName)) + "]么？')){window.location.href='" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(ThisUrl + "&DelUserIDS=" + st_xn_User.ID)) + "'};\" class=\"an\">删除</a></td>");//操作
+                    sb.Append("<td><a href=\"user_edit.aspx?ID=" + RowUser.ID + "\" class=\"an\">修改</a><a onclick=\"if(window.confirm('确定要删除用户[" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(RowUser.UserName)) + "]么？')){window.location.href='" + HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(ThisUrl + "&DelUserIDS=" + RowUser.ID)) + "'};\" class=\"an\">删除</a></td>");//操作
 
-                    sb.Append("<td>" + HttpUtility.HtmlEncode(st_xn_User.LastLoginTime) + "</td>");
-                    sb.Append("<td>" + HttpUtility.HtmlEncode(st_xn_User.LastLoginIP) + "</td>");
-                    sb.Append("<td>" + st_xn_User.LoginTimes + "</td>");
-                    sb.Append("<td>" + st_xn_User.AddTime + "</td>");
+                    sb.Append("<td>" + HttpUtility.HtmlEncode(RowUser.LastLoginTime) + "</td>");
+                    sb.Append("<td>" + HttpUtility.HtmlEncode(RowUser.LastLoginIP) + "</td>");
+                    sb.Append("<td>" + RowUser.LoginTimes + "</td>");
+                    sb.Append("<td>" + RowUser.AddTime + "</td>");
 
                     sb.Append("</tr>");
                 }

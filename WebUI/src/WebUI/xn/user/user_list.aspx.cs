@@ -110,13 +110,13 @@ namespace WebUI.xn.user
                 SqlCommand myCommand = new SqlCommand();
                 myCommand.Connection = conn;
 
-                string[] Array = DelUserIDS.Split(',');
-                foreach (string l in Array)
+                string[] DelArr = DelUserIDS.Split(',');
+                foreach (string DelID in DelArr)
                 {
-                    if (l != st_xn_User.ID)//不能删除本用户
+                    if (DelID != st_xn_User.ID)//不能删除本用户
                     {
                         myCommand.CommandText = "delete [xn_User] where id=@id";
-                        myCommand.Parameters.AddWithValue("@id", l);
+                        myCommand.Parameters.AddWithValue("@id", DelID);
                         myCommand.ExecuteNonQuery();
                         myCommand.Parameters.Clear();
                     }

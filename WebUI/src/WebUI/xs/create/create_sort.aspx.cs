@@ -48,9 +48,9 @@ namespace WebUI.xs.create
             conn = new SqlConnection(Novel.Config.ConnectionString);
             conn.Open();
             Novel.Business.xs.create.Sort MySort = new Novel.Business.xs.create.Sort();
-            for (int Iii = 0; Iii < SortIDs.Count; Iii++)
+            for (int i = 0; i < SortIDs.Count; i++)
             {
-                MySort.Do(SortIDs[Iii].ToString(), Templet, ref conn, this.Page);
+                MySort.Do(SortIDs[i], Templet, ref conn, this.Page);
             }
             conn.Close();
             conn.Dispose();
